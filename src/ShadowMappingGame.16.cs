@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using SkinnedModel;
-using fbExten;
 using System.Timers;
 using System.IO;
 

@@ -408,7 +408,7 @@ namespace ShadowMapping
             /// </summary>
             private void LoadData(int datano)
             {
-                if (device.IsConnected)//このデータが接続されているか
+                if (saveok && device.IsConnected)//このデータが接続されているか
                 {
                     int load_mdx, load_mdy, load_mdz;
 

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using System.IO.IsolatedStorage;
 using SkinnedModel;
-using ExtraMath;
 using BloomPostprocess;
 using Microsoft.Xna.Framework.Audio;
 using Particles3DSample;
@@ -126,9 +125,9 @@ namespace ShadowMapping
         bool opning_demo_modelfg;
         int teki_total;
         /// <summary>
-        /// noencount holds 9 entries, so valid indexes run from 0 to 8.
+        /// noencount is indexed by stage, so it holds one entry for each stage 0 to 28.
         /// </summary>
-        float[] noencount = new float[9];
+        float[] noencount = new float[29];
         Vector3 tsukamareta_teki_pos;
         Vector3 tsukamareta_teki_muki;
         int tsukamareta_LR;
@@ -239,12 +238,12 @@ namespace ShadowMapping
         bool save_able = false;
         int save_screen = 0;
         /// <summary>
-        /// s_lv, s_exp and s_money each hold 3 entries and must be read and written at the same
-        /// index.
+        /// s_lv, s_exp and s_money each hold 4 entries, one per save slot, and must be read and
+        /// written at the same index.
         /// </summary>
-        int[] s_lv = new int[3];
-        int[] s_exp = new int[3];
-        int[] s_money = new int[3];
+        int[] s_lv = new int[4];
+        int[] s_exp = new int[4];
+        int[] s_money = new int[4];
         bool GameSaveRequested = false;
         bool storege_select;
         string path;
@@ -593,11 +592,11 @@ namespace ShadowMapping
         bool keyconfig;
         bool keyconfig_return;
         /// <summary>
-        /// selkeys and selkeysOLD both hold 14 entries, so one can be copied into the other element
-        /// by element without a bounds mismatch.
+        /// selkeys and selkeysOLD both hold 19 entries, one per CheckKeys index 0..18, so one can
+        /// be copied into the other element by element without a bounds mismatch.
         /// </summary>
-        bool[] selkeys = new bool[14];
-        bool[] selkeysOLD = new bool[14];
+        bool[] selkeys = new bool[19];
+        bool[] selkeysOLD = new bool[19];
         int keyconfig_yazi;
         float mousepointer_warning;
         MouseState mouseState;
@@ -764,17 +763,16 @@ namespace ShadowMapping
 
 
         //0＝場所ではなくレア(例ノーマルが1ハイパーが2の様に0以外を指定)
-        int[,] takara_para = new int[17, 2];
+        int[,] takara_para = new int[29, 3];
         //さらに製作者キャラの座標の定義
-        Vector3[,] takara_pos = new Vector3[17, 2];
+        Vector3[,] takara_pos = new Vector3[29, 3];
         //推宝物箱の回転する値
-        float[,] takara_angle = new float[17, 2];
+        float[,] takara_angle = new float[29, 3];
         /// <summary>
-        /// The first dimension of 17 is shared with takara_para, takara_pos and takara_angle, but
-        /// the second dimension here is 3, not 2, so a loop bound taken from one of those arrays
-        /// does not cover every column of this one.
+        /// One row per stage 0 to 28 and one column per chest, the same shape as takara_para,
+        /// takara_pos and takara_angle, so a loop bound taken from one of them covers this one.
         /// </summary>
-        int[,] takara_item = new int[17, 3];
+        int[,] takara_item = new int[29, 3];
 
         //boolで開封を管理(0開封可非表示、1開封可開封済み、2表示不可非表示)
         int takara_openable;
