@@ -134,7 +134,7 @@ namespace ContentBuilder
         /// The least a processor needs: materials are converted in place, nothing is built or
         /// imported from files.
         /// </summary>
-        class ProcessorContext : ContentProcessorContext
+        internal class ProcessorContext : ContentProcessorContext
         {
             readonly ContentBuildLogger logger = new ContentBuildLogger();
             readonly OpaqueDataDictionary parameters = new OpaqueDataDictionary();

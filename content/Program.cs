@@ -31,8 +31,8 @@ namespace ContentBuilder
             {
                 output.Write(texture.Name, Plain.Texture(texture.Width, texture.Height, texture.Translucent));
             }
-            output.Write("Font", Plain.Font(12, 24));
-            output.Write("Font2", Plain.Font(20, 40));
+            output.Write("Font", Plain.Font(16));
+            output.Write("Font2", Plain.Font(24));
             SoundEffectContent silence = Plain.Silence();
             foreach (string name in Assets.Sounds)
             {
