@@ -70,6 +70,7 @@ namespace ContentBuilder
             public float Low;
             public Area Catch;
             public readonly List<Area> Floors = new List<Area>();
+            public readonly List<Area> Areas = new List<Area>();
             public readonly List<Path> Paths = new List<Path>();
             public readonly List<Pit> Pits = new List<Pit>();
             public readonly List<Vector3> Spots = new List<Vector3>();
@@ -179,6 +180,7 @@ namespace ContentBuilder
             Layout layout = new Layout();
             List<Vector3> points = stages.SelectMany(s => s.PlayerPoints()).Distinct().ToList();
             List<Area> areas = stages.SelectMany(s => s.AllAreas()).Distinct().ToList();
+            layout.Areas.AddRange(areas);
             List<Vector3> enemies = stages.SelectMany(s => s.Enemies).ToList();
             layout.Pits.AddRange(stages.SelectMany(s => s.Pits).Distinct());
             float low = layout.Low = points.Concat(enemies).Select(p => p.Y).Concat(areas.Select(a => a.Y)).Min();
@@ -251,11 +253,7 @@ namespace ContentBuilder
                 {
                     half = Math.Min(half, a.Gap(p.X, p.Z) - 4);
                 }
-                Area pad = Area.Around(p.X, p.Z, Math.Max(half, 4), p.Y);
-                if (!nodes.Any(n => n.MinX == pad.MinX && n.MinZ == pad.MinZ && n.Y == pad.Y))
-                {
-                    nodes.Add(pad);
-                }
+                nodes.Add(Area.Around(p.X, p.Z, Math.Max(half, 4), p.Y));
             }
 
             // Join the floors to the catch floor, cheapest first (Prim): each either by a ramp
@@ -374,20 +372,22 @@ namespace ContentBuilder
         }
 
         /// <summary>
-        /// How many points along the path (leaving out its ends) run into other floors, points,
-        /// exits, pits or paths at nearly their height.
+        /// How many points along the path, every 10 or so, run into floors, areas, points, exits,
+        /// pits or paths at nearly their height, other than the floors it joins and what is on
+        /// them.
         /// </summary>
         static int Blocked(Layout layout, Path path, Area from, Area to)
         {
-            float length = Vector2.Distance(Flat(path.From), Flat(path.To));
+            Func<Vector2, bool> joined = v => from.Gap(v.X, v.Y) < 1 || (to != null && to.Gap(v.X, v.Y) < 1);
+            int steps = (int)Math.Ceiling(Vector2.Distance(Flat(path.From), Flat(path.To)) / 10);
             int count = 0;
-            for (float t = 2 * PathHalf; t < length - 2 * PathHalf; t += 10)
+            for (int i = 0; i <= steps; i++)
             {
-                Vector3 s = Vector3.Lerp(path.From, path.To, t / length);
+                Vector3 s = Vector3.Lerp(path.From, path.To, (float)i / steps);
                 Vector2 flat = Flat(s);
-                bool blocked = layout.Floors.Any(n => n != from && n != to && Math.Abs(n.Y - s.Y) < Headroom && n.Gap(s.X, s.Z) < PathHalf)
-                    || layout.Spots.Any(p => Math.Abs(p.Y - s.Y) < Headroom && Vector2.Distance(Flat(p), flat) < PathHalf + 15)
-                    || layout.ExitSpots.Any(e => Vector2.Distance(e, flat) < 60)
+                bool blocked = layout.Floors.Concat(layout.Areas).Any(n => n != from && n != to && Math.Abs(n.Y - s.Y) < Headroom && n.Gap(s.X, s.Z) < PathHalf)
+                    || layout.Spots.Any(p => Math.Abs(p.Y - s.Y) < Headroom && Vector2.Distance(Flat(p), flat) < PathHalf + 15 && !joined(Flat(p)))
+                    || layout.ExitSpots.Any(e => Vector2.Distance(e, flat) < 60 && !joined(e))
                     || layout.Pits.Any(p => p.Hole.Gap(s.X, s.Z) < PathHalf)
                     || layout.Paths.Any(p => Crosses(p, s));
                 if (blocked)

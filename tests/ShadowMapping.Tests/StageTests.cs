@@ -238,6 +238,75 @@ namespace ShadowMapping.Tests
         }
 
         [Fact]
+        public void EveryRampIsWalkedUpAndDownAndTheWallsHoldThePlayerIn()
+        {
+            try
+            {
+                Start();
+                foreach (int stage in AllStages.Where(s => s != 26 && s != 27))
+                {
+                    Enter(stage);
+                    Model ground = g.models[0];
+                    Vector3[] vertices = (Vector3[])((Dictionary<string, object>)ground.Tag)["Vertices"];
+
+                    // Every rectangle is two triangles in a row; a ramp is one with four corners
+                    // at different places and heights.
+                    for (int i = 0; i + 5 < vertices.Length; i += 6)
+                    {
+                        Vector3[] corners = vertices.Skip(i).Take(6).Distinct().OrderBy(v => v.Y).ToArray();
+                        if (corners.Length != 4 || corners[3].Y - corners[0].Y < 1 || corners.Select(v => new Vector2(v.X, v.Z)).Distinct().Count() != 4)
+                        {
+                            continue;
+                        }
+                        Vector3 bottom = (corners[0] + corners[1]) / 2;
+                        Vector3 top = (corners[2] + corners[3]) / 2;
+                        Vector3 up = Flat(top - bottom);
+                        Put(bottom - up * 10, up);
+                        Walk(() => g.model_pos.Y >= top.Y - 0.5f, $"stage {stage} ramp up from {bottom} to {top}");
+                        // Going down the player lags a little over the ground, then settles.
+                        g.cameraForward = -up;
+                        Walk(() => Vector3.Dot(g.model_pos - bottom, up) < -5, $"stage {stage} ramp down from {top} to {bottom}");
+                        for (int j = 0; j < 300 && g.model_pos.Y > bottom.Y + 0.5f; j++)
+                        {
+                            Step(1);
+                        }
+                        AssertStandsAt(bottom, "ramp foot");
+                    }
+
+                    // Walking into the catch floor's edge stops at its wall.
+                    float edge = vertices.Max(v => v.X);
+                    Vector3 start = new Vector3(edge - 30, vertices.Min(v => v.Y), vertices.Average(v => v.Z));
+                    Put(start, Vector3.Right);
+                    Harness.Press(Keys.W);
+                    Step(120);
+                    Harness.Release();
+                    Assert.True(g.model_pos.X < edge && g.model_gravity == 0f, $"stage {stage}: through the wall to {g.model_pos}");
+                }
+            }
+            finally
+            {
+                Harness.Release();
+                f.ToTitle();
+            }
+        }
+
+        /// <summary>
+        /// Holds W until reached, which must come within 2000 frames and without a wall hit.
+        /// </summary>
+        void Walk(Func<bool> reached, string what)
+        {
+            bool hit = false;
+            Harness.Press(Keys.W);
+            for (int i = 0; i < 2000 && !reached(); i++)
+            {
+                Step(1);
+                hit |= g.syototsu_shita;
+            }
+            Harness.Release();
+            Assert.True(reached() && !hit, $"{what}: at {g.model_pos}, wall hit {hit}");
+        }
+
+        [Fact]
         public void EnemiesThatFallIntoStageElevensPitsSolvePuzzleC()
         {
             try
@@ -248,7 +317,7 @@ namespace ShadowMapping.Tests
                 Put(new Vector3(-135, 0, 382), Vector3.Forward);
                 AssertStandsAt(new Vector3(-135, 0, 382), "shutter return spot");
 
-                // Stepping over the pits' edges drops them below Y -8 inside the two squares.
+                // Put over the pits, they drop below Y -8 inside the two squares and stay there.
                 g.SetTekiPara(1, new Vector3(-47, 0, 325));
                 g.SetTekiPara(8, new Vector3(15, 0, 279));
                 Step(120);
