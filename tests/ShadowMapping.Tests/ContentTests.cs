@@ -62,11 +62,7 @@ namespace ShadowMapping.Tests
         /// </summary>
         static Dictionary<string, string> AssetsInSource()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "src", "ShadowMappingGame.2.cs")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
+            string dir = Harness.RepoRoot;
             Dictionary<string, string> assets = new Dictionary<string, string>();
             foreach (string file in Directory.GetFiles(Path.Combine(dir, "src"), "*.cs", SearchOption.AllDirectories))
             {

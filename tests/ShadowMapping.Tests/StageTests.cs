@@ -343,12 +343,7 @@ namespace ShadowMapping.Tests
         /// </summary>
         static Dictionary<string, Vector2> ExitsInReadme()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "README.md")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return Regex.Matches(File.ReadAllText(Path.Combine(dir, "README.md")), @"\| (map\d+_exit\d) \|.*?\| \((-?\d+), (-?\d+)\) \|")
+            return Regex.Matches(File.ReadAllText(Path.Combine(Harness.RepoRoot, "README.md")), @"\| (map\d+_exit\d) \|.*?\| \((-?\d+), (-?\d+)\) \|")
                 .ToDictionary(m => m.Groups[1].Value, m => new Vector2(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)));
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -107,6 +108,28 @@ namespace ShadowMapping.Tests
         }
 
         [Fact]
+        public void CancelOnThePressStartScreenOpensTheManualInTheBrowserStandIn()
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Harness.RepoRoot, "stubs") + Path.PathSeparator + path);
+            try
+            {
+                f.ToTitle();
+                f.Game.ResetElapsedTime();
+                Harness.Press(Keys.X);
+                f.Frames(1);
+                Harness.Release();
+                // The branch that starts the browser ran, and the game goes on.
+                Assert.True(g.waittime > 1f);
+                Assert.Equal(1, g.title_screen);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
+
+        [Fact]
         public void KeyConfigOpensWithF5AndSavesTheDefaultKeysOnLeaving()
         {
             f.ToTitle();
@@ -144,7 +167,11 @@ namespace ShadowMapping.Tests
             // Through stage 9's exit 1, as touching it and pressing Ok goes.
             g.get_exit = 1;
             g.clear_screen = 0.001f;
-            f.Frames(30);
+            for (int i = 0; i < 30 && g.stage != 10; i++)
+            {
+                f.Frames(1);
+            }
+            f.Frames(1);
 
             Assert.Equal(10, g.stage);
             Assert.True(g.teki_total > 0);
