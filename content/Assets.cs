@@ -32,7 +32,7 @@ namespace ContentBuilder
         {
             new TextureSpec("point", 2, 2, false),              // drawLine: 2×2 source
             new TextureSpec("maker_logo", 1280, 720, false),
-            new TextureSpec("title", 1280, 720, false),
+            new TextureSpec("title", 1280, 720, true),
             new TextureSpec("howtoplay", 1280, 720, false),
             new TextureSpec("menu_back", 256, 256, true),       // MsgWindow: up to 226×182
             new TextureSpec("menu_back2", 256, 256, true),
