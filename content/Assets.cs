@@ -110,7 +110,7 @@ namespace ContentBuilder
             new FigureSpec("mons_h", 8, 15, 1.0f, new Vector3(0.6f, 0.4f, 0.2f)),
             new FigureSpec("mons_i", 8, 15, 1.0f, new Vector3(0.2f, 0.4f, 0.6f)),
             new FigureSpec("mons_j", 8, 15, 1.0f, new Vector3(0.4f, 0.6f, 0.2f)),
-            new FigureSpec("mons_k", 8, 14, 1.5f, new Vector3(0.5f, 0.1f, 0.1f)),
+            new FigureSpec("mons_k", 8, 14, 2.5f, new Vector3(0.5f, 0.1f, 0.1f)),  // weak points 45..125 up
             new FigureSpec("mons_l", 8, 15, 1.0f, new Vector3(0.6f, 0.2f, 0.4f)),
             new FigureSpec("mons_m", 8, 15, 1.0f, new Vector3(0.2f, 0.6f, 0.4f)),
             new FigureSpec("giseisya_a", 2, 15, 0.9f, new Vector3(0.7f, 0.6f, 0.5f)),
