@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
@@ -57,9 +56,9 @@ namespace ShadowMapping.Tests
 
         /// <summary>
         /// Draws the whole frame (Draw), or only the overlay over black, without presenting it,
-        /// and returns the back buffer; with SCREENSHOT_DIR set it is also saved as name.png.
+        /// and returns the back buffer.
         /// </summary>
-        Color[] Render(string name, bool wholeFrame = false)
+        Color[] Render(bool wholeFrame = false)
         {
             GraphicsDevice device = f.Game.GraphicsDevice;
             if (wholeFrame)
@@ -75,16 +74,6 @@ namespace ShadowMapping.Tests
             int h = device.PresentationParameters.BackBufferHeight;
             Color[] data = new Color[w * h];
             device.GetBackBufferData(data);
-            string dir = Environment.GetEnvironmentVariable("SCREENSHOT_DIR");
-            if (!string.IsNullOrEmpty(dir))
-            {
-                using (Texture2D shot = new Texture2D(device, w, h))
-                using (FileStream file = File.Create(Path.Combine(dir, name + ".png")))
-                {
-                    shot.SetData(data);
-                    shot.SaveAsPng(file, w, h);
-                }
-            }
             return data;
         }
 
@@ -106,10 +95,10 @@ namespace ShadowMapping.Tests
         {
             g.title_screen = 2;
             g.title_yubi_y = 0;
-            Color[] first = Render("title_menu", true);
-            Color[] again = Render("title_menu_again", true);
+            Color[] first = Render(true);
+            Color[] again = Render(true);
             g.title_yubi_y = 2;
-            Color[] options = Render("title_menu_options", true);
+            Color[] options = Render(true);
 
             Assert.Equal(0, Differences(first, again));
             Assert.True(Differences(first, options) > 100);
@@ -124,14 +113,14 @@ namespace ShadowMapping.Tests
             g.money = 500;
             g.over_limit = 10;
             g.yubi_y = 0;
-            Color[] first = Render("shop_goods");
+            Color[] first = Render();
             g.yubi_y = 3;
-            Color[] fourth = Render("shop_goods_row4");
+            Color[] fourth = Render();
             g.money = 80;
-            Color[] poorer = Render("shop_goods_money80");
+            Color[] poorer = Render();
             g.shop_screen = 2;
             g.quantity = 2;
-            Color[] quantity = Render("shop_quantity");
+            Color[] quantity = Render();
 
             Assert.True(Differences(first, fourth) > 100);
             Assert.True(Differences(fourth, poorer) > 20);
@@ -149,12 +138,12 @@ namespace ShadowMapping.Tests
             g.main_msg_time = 400f;
             Assert.Equal("He got", g.MsgShown(0));
             Assert.Equal("", g.MsgShown(1));
-            Color[] early = Render("message_early");
+            Color[] early = Render();
 
             g.main_msg_time = 1700f;
             Assert.Equal("He got caught as well...", g.MsgShown(0));
             Assert.Equal("R", g.MsgShown(1));
-            Color[] later = Render("message_later");
+            Color[] later = Render();
 
             g.main_msg_time = 20000f;
             Assert.Equal("Run!", g.MsgShown(1));
@@ -205,7 +194,7 @@ namespace ShadowMapping.Tests
             {
                 Reset();
                 screens[i]();
-                Render("screen_" + i);
+                Render();
             }
             g.s_lv = lv;
         }

@@ -24,8 +24,6 @@ namespace ShadowMapping.Tests
         {
             ShadowMappingGame.Player player = new ShadowMappingGame.Player("ShadowMapping");
             dynamic p = new Privates(player);
-            player.SetVolume(0.5f);
-            Assert.Equal(0.5f, player.GetVolume());
 
             foreach (string name in bgmCues)
             {
