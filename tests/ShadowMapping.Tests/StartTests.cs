@@ -130,18 +130,29 @@ namespace ShadowMapping.Tests
         }
 
         [Fact]
-        public void KeyConfigOpensWithF5AndSavesTheDefaultKeysOnLeaving()
+        public void KeyConfigBindsAKeyAndSavesTheKeysOnLeaving()
         {
             f.ToTitle();
-            f.Tap(Keys.F5);
-            Assert.True(g.keyconfig);
-            f.Tap(Keys.F5);
-            Assert.False(g.keyconfig);
-
-            string saved = Directory.GetFiles(Harness.StorageRoot, "keyconfig", SearchOption.AllDirectories)[0];
-            using (BinaryReader reader = new BinaryReader(File.OpenRead(saved)))
+            try
             {
-                Assert.Equal("7|6|0|3|13|14|9|8|2|10|11|12|", reader.ReadString());
+                f.Tap(Keys.F5);
+                Assert.True(g.keyconfig);
+                // The cursor starts on forward (W); M is free, so it is taken.
+                f.Tap(Keys.M);
+                Assert.Equal(Keys.M, g.keyW);
+                f.Tap(Keys.F5);
+                Assert.False(g.keyconfig);
+
+                string saved = Directory.GetFiles(Harness.StorageRoot, "keyconfig", SearchOption.AllDirectories)[0];
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(saved)))
+                {
+                    Assert.Equal("4|6|0|3|13|14|9|8|2|10|11|12|", reader.ReadString());
+                }
+            }
+            finally
+            {
+                g.keyW = Keys.W;
+                g.SaveKeyConfigData();
             }
         }
 
