@@ -97,6 +97,23 @@ namespace ShadowMapping.Tests
             }
         }
 
+        /// <summary>
+        /// A new game past its opening with the early story done (stage 2's walk, the monologues,
+        /// stage 4's pages), so that no event holds the player and the menu, aim and dash are open.
+        /// A pause or a stop left behind by an earlier test is cleared first.
+        /// </summary>
+        public void Play()
+        {
+            G.paused = false;
+            G.ALL_STOP = 0f;
+            NewGame();
+            G.opening_demo = 0f;
+            int[] ivtfg = G.ivtfg;
+            ivtfg[3] = 3;
+            ivtfg[5] = ivtfg[6] = 99;
+            ivtfg[59] = 3;
+        }
+
         public void Dispose()
         {
             Harness.Release();

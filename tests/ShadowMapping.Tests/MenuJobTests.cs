@@ -25,19 +25,11 @@ namespace ShadowMapping.Tests
         }
 
         /// <summary>
-        /// A new game past the opening and stage 4's intro (ivtfg[59] > 0, so the menu opens),
-        /// with no monologue on stage 1, unpaused (a new game keeps the pause an earlier test
-        /// may have left).
+        /// The fixture's new game in play, with no message showing.
         /// </summary>
         void Play()
         {
-            g.paused = false;
-            g.ALL_STOP = 0f;
-            f.NewGame();
-            g.opening_demo = 0f;
-            int[] ivtfg = g.ivtfg;
-            ivtfg[5] = ivtfg[6] = 99;
-            ivtfg[59] = 3;
+            f.Play();
             g.main_msg_time = 0f;
             f.Frames(5);
         }

@@ -45,14 +45,8 @@ namespace ShadowMapping.Tests
             object random = g.random;
             try
             {
-                g.paused = false;   // a new game keeps a pause left behind
-                f.NewGame();
-                g.opening_demo = 0f;
-                int[] ivtfg = g.ivtfg;
-                ivtfg[3] = 3;               // stage 2's walk to stage 4 done
-                ivtfg[5] = ivtfg[6] = 99;   // the monologues done
-                ivtfg[59] = 3;              // stage 4's pages read: aim, fire and dash unlocked
-                ivtfg[54] = 3;              // puzzle C solved: no shutters
+                f.Play();
+                g.ivtfg[54] = 3;            // puzzle C solved: no shutters
                 g.random = new Random(5);   // the same rolls every run
                 Array.Fill((float[])g.noencount, 999999f);
                 job();

@@ -37,15 +37,10 @@ namespace ShadowMapping.Tests
         /// </summary>
         void Start(bool storyDone = true)
         {
-            f.NewGame();
-            g.opening_demo = 0f;
-            int[] ivtfg = g.ivtfg;
-            ivtfg[3] = 3;   // stage 2's walk to stage 4 done
-            ivtfg[5] = 99;  // stage 2 and stage 1 monologues done
-            ivtfg[6] = 99;
-            ivtfg[59] = 3;  // stage 4's how-to-play pages read
+            f.Play();
             if (storyDone)
             {
+                int[] ivtfg = g.ivtfg;
                 ivtfg[54] = 3;
                 ivtfg[25] = ivtfg[26] = ivtfg[27] = 1;
             }
