@@ -3552,9 +3552,14 @@ namespace ShadowMapping
                                                         for (int i = 0; i < shozihin.Length; i++)
                                                         {
                                                             // Story cases that count as holding the key: stage
-                                                            // 13 once ivtfg[50] > 0, and exit 1 on stage 20 once
-                                                            // ivtfg[55] > 1.
+                                                            // 13 once ivtfg[50] > 0, exit 2 on stage 14 once
+                                                            // puzzle B reads 1, 3, 2, and exit 1 on stage 20
+                                                            // once ivtfg[55] > 1.
                                                             if ((stage == 13) && (ivtfg[50] > 0))//いかだはOKに
+                                                            {
+                                                                kagiari = 1;
+                                                            }
+                                                            if ((stage == 14) && (get_exit == 2) && (ivtfg[51] == 1) && (ivtfg[52] == 3) && (ivtfg[53] == 2))
                                                             {
                                                                 kagiari = 1;
                                                             }

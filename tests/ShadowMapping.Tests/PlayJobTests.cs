@@ -392,6 +392,17 @@ namespace ShadowMapping.Tests
             // Solved, the pads take no more colours.
             Put(new Vector3(344, 0, 410), Vector3.Forward);
             Assert.Equal(0, g.pzl_B_ger_panel);
+
+            // Ok then opens exit 2, door 98, to stage 15's arrival slot 0.
+            Vector3 arrival = g.map_startpos[2];
+            Put(arrival, new Vector3(-212, 0, 449) - arrival);
+            Harness.Press(Keys.W);
+            Assert.True(StepUntil(() => g.open_wait, 300), $"exit not reached from {arrival}: at {g.model_pos}");
+            Harness.Release();
+            Assert.Equal((2, 98), ((int)g.get_exit, ((int[])g.map_exit_door)[2]));
+            Tap(Keys.Z);
+            Assert.True(StepUntil(() => g.stage == 15 && g.clear_screen == 0f, 120), $"still on stage {g.stage}");
+            Assert.True(Flat(g.model_pos, new Vector3(243, 0, 69)) < 1f, $"arrived at {g.model_pos}");
         });
 
         [Fact]
