@@ -181,6 +181,30 @@ namespace ShadowMapping.Tests
 
         static float Flat(Vector3 a, Vector3 b) => Vector2.Distance(new Vector2(a.X, a.Z), new Vector2(b.X, b.Z));
 
+        /// <summary>
+        /// Walks from the arrival point of the same number towards the exit's panel until its
+        /// door waits for Ok.
+        /// </summary>
+        void WalkToExit(int exit, Vector3 panel)
+        {
+            Vector3 arrival = g.map_startpos[exit];
+            Put(arrival, panel - arrival);
+            Harness.Press(Keys.W);
+            Assert.True(StepUntil(() => g.open_wait, 300), $"exit not reached from {arrival}: at {g.model_pos}");
+            Harness.Release();
+            Assert.Equal(exit, g.get_exit);
+        }
+
+        /// <summary>
+        /// Presses Ok at the waiting door and checks that the player comes out on stage at the point.
+        /// </summary>
+        void GoThrough(int stage, Vector3 at)
+        {
+            Tap(Keys.Z);
+            Assert.True(StepUntil(() => g.stage == stage && g.clear_screen == 0f, 120), $"still on stage {g.stage}");
+            Assert.True(Flat(g.model_pos, at) < 1f, $"arrived at {g.model_pos}");
+        }
+
         [Fact]
         public void WWalksAlongTheCameraAndSpaceJumpsAndLandsAgain() => Run(() =>
         {
@@ -340,12 +364,7 @@ namespace ShadowMapping.Tests
             int[] doors = g.map_exit_door;
             Assert.Equal(17, doors[1]);
             Assert.Equal(11, g.map_exit_startstage[1]);
-            Vector3 arrival = g.map_startpos[1];
-            Put(arrival, new Vector3(-594, 0, 19) - arrival);
-            Harness.Press(Keys.W);
-            Assert.True(StepUntil(() => g.open_wait, 300), $"exit not reached from {arrival}: at {g.model_pos}");
-            Harness.Release();
-            Assert.Equal(1, g.get_exit);
+            WalkToExit(1, new Vector3(-594, 0, 19));
 
             Tap(Keys.Z);
             Assert.Equal((6, 17, true), ((int)g.stage, doors[1], (bool)g.open_wait));
@@ -354,9 +373,7 @@ namespace ShadowMapping.Tests
             // Found the key: Ok opens the door and the player goes through.
             int[] items = g.shozihin;
             items[Array.IndexOf(items, 99)] = 17;
-            Tap(Keys.Z);
-            Assert.True(StepUntil(() => g.stage == 11 && g.clear_screen == 0f, 120), $"still on stage {g.stage}");
-            Assert.True(Flat(g.model_pos, new Vector3(50, 0, 320)) < 1f, $"arrived at {g.model_pos}");
+            GoThrough(11, new Vector3(50, 0, 320));
         });
 
         [Fact]
@@ -394,15 +411,9 @@ namespace ShadowMapping.Tests
             Assert.Equal(0, g.pzl_B_ger_panel);
 
             // Ok then opens exit 2, door 98, to stage 15's arrival slot 0.
-            Vector3 arrival = g.map_startpos[2];
-            Put(arrival, new Vector3(-212, 0, 449) - arrival);
-            Harness.Press(Keys.W);
-            Assert.True(StepUntil(() => g.open_wait, 300), $"exit not reached from {arrival}: at {g.model_pos}");
-            Harness.Release();
-            Assert.Equal((2, 98), ((int)g.get_exit, ((int[])g.map_exit_door)[2]));
-            Tap(Keys.Z);
-            Assert.True(StepUntil(() => g.stage == 15 && g.clear_screen == 0f, 120), $"still on stage {g.stage}");
-            Assert.True(Flat(g.model_pos, new Vector3(243, 0, 69)) < 1f, $"arrived at {g.model_pos}");
+            Assert.Equal(98, g.map_exit_door[2]);
+            WalkToExit(2, new Vector3(-212, 0, 449));
+            GoThrough(15, new Vector3(243, 0, 69));
         });
 
         [Fact]
