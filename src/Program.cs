@@ -137,6 +137,7 @@ namespace ShadowMapping
                             {
                                 if (test3 == 0 && ring_effect_time[j] == 0.0f)
                                 {
+                                    test3 = 1;
                                     ring_effect_time[j] = 0.001f;
                                     ring_effect_pos[j] = teki_pos[i];
                                 }
@@ -146,10 +147,12 @@ namespace ShadowMapping
                             se_teki_taosu2.Play(option_vol * 0.1f, 0, 0);
 
                             //煙
+                            test3 = 0;
                             for (int j = 0; j < shootsmokeparticlesconc_time.Length; j++)
                             {
                                 if (test3 == 0 && shootsmokeparticlesconc_time[j] == 0.0f)
                                 {
+                                    test3 = 1;
                                     shootsmokeparticlesconc_time[j] = 0.001f;
                                     shootsmokeparticlesconc_pos[j] = teki_pos[i];
                                 }

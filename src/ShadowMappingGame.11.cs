@@ -84,7 +84,7 @@ namespace ShadowMapping
 
                         for (int c = 0; c < teki_show.Length; c++)
                         {
-                            if (teki_show[c] == true && teki_life[c] > 0)
+                            if (tama_show[b] == true && teki_show[c] == true && teki_life[c] > 0)
                             {
                                 float ka = 99f;
                                 if (teki_no[c] != 4)
@@ -278,8 +278,9 @@ namespace ShadowMapping
 
                                                     // 9999 is past the 800 ms limit, so the expiry check
                                                     // at the end of this iteration frees the slot this
-                                                    // same frame.
+                                                    // same frame; no further enemy is tested with it.
                                                     tama_life[b] = 9999f;
+                                                    tama_show[b] = false;
 
                                                     // Attack damage is atk plus atk / per, with per from
                                                     // 3 to 6 and integer division. For atk 30 that is 30

@@ -852,7 +852,7 @@ namespace ShadowMapping
 								}
 								if (encount_count == 2 & model_pos.Z < -307f)
 								{
-									SetTekiPara(11, new Vector3(-4641f, 0f, -189f));
+									SetTekiPara(11, new Vector3(-464f, 0f, -189f));
 									SetTekiPara(11, new Vector3(-423f, 0f, -189f));
 									SetTekiPara(10, new Vector3(-390f, 0f, -322f));
 									SetTekiPara(10, new Vector3(-523f, 0f, -322f));

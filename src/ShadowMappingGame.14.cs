@@ -1095,7 +1095,7 @@ namespace ShadowMapping
                     view = Matrix.CreateLookAt(new Vector3(-30f + (opening_demo * 0.08f - 1840.0f), 115f + (opening_demo * 0.003f - 69.0f), 80f), new Vector3(
                         6f + (opening_demo * 0.07f - 1610.0f), 125f, 115f), Vector3.Up);
                 else if ((double)opening_demo < 28000.0)
-                    view = Matrix.CreateLookAt(new Vector3(218f, 124f + (opening_demo * 0.002f - 56.0f), 80f - (opening_demo * 0.002f - 56.0f)), new Vector3(
+                    view = Matrix.CreateLookAt(new Vector3(218f, 124f + (opening_demo * 0.002f - 52.2f), 80f - (opening_demo * 0.002f - 52.2f)), new Vector3(
                         223f, 125f, 115f), Vector3.Up);
                 else if ((double)opening_demo < 30000.0)
                 {
@@ -1829,8 +1829,8 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 34 && (double)opening_demo >= 135000.0)
-                    opening_demo = 134999f;
+                if (ivtfg[1] == 34 && (double)opening_demo >= 136000.0)
+                    opening_demo = 135999f;
                 if (ivtfg[1] == 34 && main_msg == "")
                 {
                     ivtfg[1] = 35;

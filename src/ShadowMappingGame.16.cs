@@ -159,7 +159,7 @@ namespace ShadowMapping
                 takara_item[6, 0] = 8;
                 takara_para[6, 1] = 1;
                 takara_pos[6, 1] = new Vector3(8.0f, -160.0f, 315.0f);
-                takara_angle[6, 1] = 3.151492f;
+                takara_angle[6, 1] = 3.141592f;
                 takara_item[6, 1] = 7;
                 takara_para[6, 2] = 1;
                 takara_pos[6, 2] = new Vector3(-533.0f, 0.0f, 321.0f);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -30,6 +31,9 @@ namespace ShadowMapping
             float volume;
 
             Cue bgm;
+
+            // The last cue PlaySE started under each name, for StopSE.
+            Dictionary<string, Cue> se = new Dictionary<string, Cue>();
 
             public Player(string name)
             {
@@ -85,14 +89,13 @@ namespace ShadowMapping
             public void Resume()
             {
                 category.Resume();
-                //全ての音(BGM&SE)を止める(AudioStopOptions.Immediate(即時))
-                category.Stop(AudioStopOptions.Immediate);
             }
 
             public void PlayBGM(string name)
             {
-                // GetCue returns a new cue each call. Any earlier bgm reference is replaced here
-                // without being stopped, so StopBGM reaches only the latest cue.
+                // GetCue returns a new cue each call. The earlier bgm, playing or paused by
+                // PauseBGM, is stopped before it is replaced.
+                StopBGM();
                 bgm = soundBank.GetCue(name);
                 bgm.Play();
             }
@@ -113,8 +116,6 @@ namespace ShadowMapping
                 if (bgm != null)
                 {
                     bgm.Pause();
-
-                    StopBGM();
                 }
             }
 
@@ -135,13 +136,15 @@ namespace ShadowMapping
             {
                 Cue cue = soundBank.GetCue(name);
                 cue.Play();
+                se[name] = cue;
 
                 return (cue);
             }
 
             public Cue StopSE(string name)
             {
-                Cue cue = soundBank.GetCue(name);
+                Cue cue;
+                se.TryGetValue(name, out cue);
 
                 if (cue != null)
                 {

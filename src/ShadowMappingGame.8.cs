@@ -722,7 +722,7 @@ namespace ShadowMapping
                                 anim_ptn = 4;
                             }
                         }
-                        else if ((opening_demo > 0f  && opening_demo < 80000f) == false)
+                        else if ((opening_demo > 0f  && opening_demo < 85000f) == false)
                         {
                             // From 85000 the opening keeps the player animating even while a
                             // message is shown.

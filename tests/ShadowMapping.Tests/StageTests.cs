@@ -324,6 +324,36 @@ namespace ShadowMapping.Tests
             }
         }
 
+        [Fact]
+        public void StageSixsWavesAfterTheSecondBossComeDownOnItsGround()
+        {
+            try
+            {
+                Start();
+                g.before_stage = 4;
+                Enter(6);
+                g.SetTekiModel();
+                g.noencount[6] = 0f;
+                g.encount_count = 0;
+
+                // Going south past Z -152, then past -307, brings the two waves.
+                Put(new Vector3(-226, 0, -296), Vector3.Forward);
+                Put(new Vector3(-225, 0, -452), Vector3.Forward);
+                Assert.Equal(3, g.encount_count);
+                Step(120);
+                bool[] shown = g.teki_show;
+                Vector3[] at = g.teki_pos;
+                for (int i = 0; i < shown.Length; i++)
+                {
+                    Assert.True(!shown[i] || at[i].Y > -170f, $"enemy {i} fell at {at[i]}");
+                }
+            }
+            finally
+            {
+                f.ToTitle();
+            }
+        }
+
         /// <summary>
         /// Arrival slot slot of stage stage, as its MapDataSet writes it.
         /// </summary>

@@ -16,8 +16,8 @@ namespace ShadowMapping.Tests
         };
 
         /// <summary>
-        /// Loads the built XACT files through the game's Player and plays, loops, pauses and
-        /// stops each BGM cue in the "Music" category.
+        /// Loads the built XACT files through the game's Player and plays, loops, pauses, resumes
+        /// and stops each BGM cue in the "Music" category.
         /// </summary>
         [Fact]
         public void PlayerPlaysEveryBgmCue()
@@ -41,6 +41,12 @@ namespace ShadowMapping.Tests
 
                 player.Pause();
                 Assert.True(bgm.IsPaused, name);
+                player.Resume();
+                Assert.True(bgm.IsPlaying && !bgm.IsPaused, name);
+
+                // Minimized and back: the same cue goes on.
+                player.PauseBGM();
+                Assert.True(bgm.IsPaused, name);
                 player.ResumeBGM();
                 Assert.True(bgm.IsPlaying && !bgm.IsPaused, name);
 
@@ -50,10 +56,20 @@ namespace ShadowMapping.Tests
                 Assert.Null((object)p.bgm);
             }
 
+            // A track change pauses the track, then plays the next in its place.
             player.PlayBGM("bgm1");
             Cue last = p.bgm;
+            player.PauseBGM();
+            player.PlayBGM("bgm2");
+            Assert.True(last.IsStopped);
+            last = p.bgm;
             player.Stop();
             Assert.True(last.IsStopped);
+
+            // StopSE stops the effect that PlaySE started under the name.
+            Cue se = player.PlaySE("bgm3");
+            player.StopSE("bgm3");
+            Assert.True(se.IsStopped);
         }
     }
 }
