@@ -773,11 +773,11 @@ namespace ShadowMapping
                                             num = random.Next(4);
                                             num += 3;
                                             hoge = 0;
-                                            hoge = (teki_atk[i]) + ((int)teki_atk[i] / num);
+                                            hoge = (teki_atk[i]) + (teki_atk[i] / num);
                                             num = random.Next(4);
                                             num += 3;
-                                            hoge -= (int)def;
-                                            hoge -= (int)def / num;
+                                            hoge -= def;
+                                            hoge -= def / num;
                                             if (hoge < 0) hoge = 0;
                                             //睡眠中なら睡眠時間を進める
                                             if (sleep_time > 0.0f) sleep_time += 4000.0f;
@@ -1013,11 +1013,11 @@ namespace ShadowMapping
                                     num = random.Next(4);
                                     num += 3;
                                     hoge = 0;
-                                    hoge = (teki_atk[i]) + ((int)teki_atk[i] / num);
+                                    hoge = (teki_atk[i]) + (teki_atk[i] / num);
                                     num = random.Next(4);
                                     num += 3;
-                                    hoge -= (int)def;
-                                    hoge -= (int)def / num;
+                                    hoge -= def;
+                                    hoge -= def / num;
                                     if (hoge < 0) hoge = 0;
                                     //睡眠中なら睡眠時間を進める
                                     if (sleep_time > 0.0f) sleep_time += 4000.0f;

@@ -1379,9 +1379,7 @@ namespace ShadowMapping
                                     opening_demo = 0;
 
                                     float aspectRatio = 16f / 9f;
-                                    // 0.7853981634 is pi/4, the same field of view as
-                                    // MathHelper.PiOver4 on quit.
-                                    projection = Matrix.CreatePerspectiveFieldOfView(0.7853981634f, aspectRatio, 1.0f, 1000.0f);
+                                    projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1.0f, 1000.0f);
 
 
 

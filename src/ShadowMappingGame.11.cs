@@ -564,7 +564,7 @@ namespace ShadowMapping
 
                                                     // Bar length is the remaining life fraction times
                                                     // 80. For example, 30 of 120 gives 20.
-                                                    hp_point[af] = ((float)teki_life[c] / (float)teki_lifemax[c]) * 80.0f;
+                                                    hp_point[af] = (teki_life[c] / (float)teki_lifemax[c]) * 80.0f;
                                                     // Restarting hp_life keeps the bar up for another
                                                     // 3000 ms (see UpdateHp).
                                                     hp_life[af] = 0.001f;
@@ -578,7 +578,7 @@ namespace ShadowMapping
                                                 {
                                                     wari_chk = 1; chk = 1;
                                                     hp_show[af] = true;
-                                                    hp_point[af] = ((float)teki_life[c] / (float)teki_lifemax[c]) * 80.0f;
+                                                    hp_point[af] = (teki_life[c] / (float)teki_lifemax[c]) * 80.0f;
                                                     hp_who[af] = c;
                                                     hp_life[af] = 0.001f;
                                                 }
@@ -853,7 +853,7 @@ namespace ShadowMapping
                                             {
                                                 wari_chk = 1;
 
-                                                hp_point[af] = ((float)teki_life[ff] / (float)teki_lifemax[ff]) * 80.0f;
+                                                hp_point[af] = (teki_life[ff] / (float)teki_lifemax[ff]) * 80.0f;
                                                 hp_life[af] = 0.001f;
                                             }
                                         }
@@ -865,7 +865,7 @@ namespace ShadowMapping
                                             {
                                                 wari_chk = 1; chk = 1;
                                                 hp_show[af] = true;
-                                                hp_point[af] = ((float)teki_life[ff] / (float)teki_lifemax[ff]) * 80.0f;
+                                                hp_point[af] = (teki_life[ff] / (float)teki_lifemax[ff]) * 80.0f;
                                                 hp_who[af] = ff;
                                                 hp_life[af] = 0.001f;
                                             }

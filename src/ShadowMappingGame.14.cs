@@ -39,7 +39,7 @@ namespace ShadowMapping
             }
             // A jump needs all of the following: model_gravity in [0, 0.8), no jump already
             // running, no aiming, highspeed at 0, and neither ijo nor ijo2 at 2 or 3.
-            if (main_screen && shop_screen == 0 && (save_screen == 0 && !paused) && (ALL_STOP == 0.0 && (double)ivt_time == 0.0 && ((double)opening_demo == 0.0 && !tsukamareta)) && ((double)highspeed == 0.0 && hp > 0 && (!AIM_kirikae && !AIM_mode) && ((double)model_gravity >= 0.0 && (double)model_gravity < 0.800000011920929 && (!jump_fg && !jump_press)) && (gpState.Buttons.Y == ButtonState.Pressed || keyctrl && keyState.IsKeyDown(keyJump)) && ((int)ijo != 2 && (int)ijo != 3 && (int)ijo2 != 2 && ((int)ijo2 != 3 && (double)main_msg_time == 0.0))))
+            if (main_screen && shop_screen == 0 && (save_screen == 0 && !paused) && (ALL_STOP == 0.0 && ivt_time == 0.0 && (opening_demo == 0.0 && !tsukamareta)) && (highspeed == 0.0 && hp > 0 && (!AIM_kirikae && !AIM_mode) && (model_gravity >= 0.0 && model_gravity < 0.8f && (!jump_fg && !jump_press)) && (gpState.Buttons.Y == ButtonState.Pressed || keyctrl && keyState.IsKeyDown(keyJump)) && (ijo != 2 && ijo != 3 && ijo2 != 2 && (ijo2 != 3 && main_msg_time == 0.0))))
             {
                 jump_press = true;
                 jump_fg = true;
@@ -57,21 +57,21 @@ namespace ShadowMapping
             // and drops back to 0 once past shoot_waittimeMax. It does not advance while paused,
             // in a menu or during an event. With the 300 ms maximum and 16.7 ms frames, about 18
             // frames pass between shots.
-            if (main_screen && shop_screen == 0 && (save_screen == 0 && !paused) && ALL_STOP == 0.0 && ((double)ivt_time == 0.0 && (double)opening_demo == 0.0) && (double)shoot_waittime > 0.0)
+            if (main_screen && shop_screen == 0 && (save_screen == 0 && !paused) && ALL_STOP == 0.0 && (ivt_time == 0.0 && opening_demo == 0.0) && shoot_waittime > 0.0)
             {
                 shoot_waittime += elapsedMilliseconds;
-                if ((double)shoot_waittime > (double)shoot_waittimeMax)
+                if (shoot_waittime > shoot_waittimeMax)
                     shoot_waittime = 0.0f;
             }
             // dash is recomputed every frame and stays false whenever the input block below is
             // skipped.
             dash = false;
             // Dash, aim, fire and highspeed all require ivtfg[59] > 0.
-            if (main_screen && shop_screen == 0 && (save_screen == 0 && !paused) && ALL_STOP == 0.0 && ((double)ivt_time == 0.0 && !tsukamareta && (ivtfg[59] > 0 && (double)opening_demo == 0.0)))
+            if (main_screen && shop_screen == 0 && (save_screen == 0 && !paused) && ALL_STOP == 0.0 && (ivt_time == 0.0 && !tsukamareta && (ivtfg[59] > 0 && opening_demo == 0.0)))
             {
                 // ijo2 must be exactly 0 here, which is stricter than the jump test (that one only
                 // rules out 2 and 3).
-                if (hp > 0 && (int)ijo != 2 && ((int)ijo != 3 && (int)ijo2 == 0 && (double)main_msg_time == 0.0))
+                if (hp > 0 && ijo != 2 && (ijo != 3 && ijo2 == 0 && main_msg_time == 0.0))
                 {
                     if ((gpState.Buttons.LeftShoulder == ButtonState.Pressed || keyctrl && keyState.IsKeyDown(keyLB)) && (!AIM_kirikae && !AIM_mode))
                     {
@@ -85,7 +85,7 @@ namespace ShadowMapping
                     // clip18 plays.
                     if ((gpState.Triggers.Left > 0.4 || keyctrl && mouseState.LeftButton == ButtonState.Pressed) && !AIM_kirikae && !AIM_mode && ki > 0)
                     {
-                        if ((double)highspeed == 0.0 && animationPlayer.CurrentClip != clip18)
+                        if (highspeed == 0.0 && animationPlayer.CurrentClip != clip18)
                         {
                             return_AIM_anim = 0.0f;
                             AIM_kirikae = true;
@@ -110,7 +110,7 @@ namespace ShadowMapping
                     // no jump or fall, no collision flags, and RT_press clear. This method sets
                     // RT_press but never clears it.
                     if (ki > 0 && (gpState.Triggers.Right > 0.4 || keyctrl && mouseState.RightButton == ButtonState.Pressed) &&
-                        (!AIM_kirikae && !AIM_mode && (double)highspeed == 0.0 && ((double)shoot_waittime == 0.0 && (double)dmgtime == 0.0 && !tsukamareta) && (!jump_fg && !jump_rakka_fg && !syototsu_shita) && ((double)syototsu_shita_time == 0.0 && (double)se_kabe_time == 0.0 && (!RT_press && ivtfg[59] > 0))))
+                        (!AIM_kirikae && !AIM_mode && highspeed == 0.0 && (shoot_waittime == 0.0 && dmgtime == 0.0 && !tsukamareta) && (!jump_fg && !jump_rakka_fg && !syototsu_shita) && (syototsu_shita_time == 0.0 && se_kabe_time == 0.0 && (!RT_press && ivtfg[59] > 0))))
                     {
                         highspeed = 0.001f;
                         RT_press = true;
@@ -119,7 +119,7 @@ namespace ShadowMapping
                     }
                     else if (!keyctrl && gpState.Triggers.Right <= 0.4 || keyctrl && mouseState.RightButton != ButtonState.Pressed || ki < 1)
                     {
-                        if ((double)highspeed > 0.0)
+                        if (highspeed > 0.0)
                         {
                             // SoundEffect.Play takes volume in 0..1, with pitch and pan at 0 here.
                             // The 0.1 factor maps an option_vol of 0..10 onto that range, and
@@ -132,7 +132,7 @@ namespace ShadowMapping
                     {
                         if (gpState.Triggers.Right > 0.4 || keyctrl && mouseState.RightButton == ButtonState.Pressed)
                         {
-                            if ((double)shoot_waittime == 0.0 && AIM_mode && animationPlayer.CurrentClip != clip18)
+                            if (shoot_waittime == 0.0 && AIM_mode && animationPlayer.CurrentClip != clip18)
                             {
                                 // shotCount counts the projectiles fired in this pull and caps
                                 // them per powerup level. Free slots are those with tama_show
@@ -159,7 +159,7 @@ namespace ShadowMapping
                                             // toward that same side. The 0.03 lifts the shot
                                             // slightly, and the Normalize below restores unit
                                             // length.
-                                            if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                            if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                             {
                                                 tama_muki[index] = cameraForward + new Vector3(0.0f, 0.03f, 0.0f);
                                                 tama_pos[index] = model_pos + new Vector3(0.0f, 40f, 0.0f);
@@ -199,7 +199,7 @@ namespace ShadowMapping
                                             if (shotCount == 1)
                                             {
                                                 se_shot.Play(option_vol * 0.1f, 0.0f, 0.0f);
-                                                if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                                if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                                 {
                                                     tama_muki[index] = cameraForward + new Vector3(0.0f, 0.03f, 0.0f);
                                                     // cameraRight points to the camera's left, so -10
@@ -215,7 +215,7 @@ namespace ShadowMapping
                                             }
                                             if (shotCount == 2)
                                             {
-                                                if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                                if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                                 {
                                                     tama_muki[index] = cameraForward + new Vector3(0.0f, 0.03f, 0.0f);
                                                     tama_pos[index] = model_pos + cameraRight * 10f + new Vector3(0.0f, 40f, 0.0f);
@@ -251,7 +251,7 @@ namespace ShadowMapping
                                             if (shotCount == 1)
                                             {
                                                 se_shot.Play(option_vol * 0.1f, 0.0f, 0.0f);
-                                                if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                                if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                                 {
                                                     tama_muki[index] = cameraForward + new Vector3(0.0f, 0.03f, 0.0f);
                                                     tama_pos[index] = model_pos + new Vector3(0.0f, 40f, 0.0f);
@@ -264,7 +264,7 @@ namespace ShadowMapping
                                             }
                                             if (shotCount == 2)
                                             {
-                                                if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                                if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                                 {
                                                     tama_muki[index] = cameraForward + cameraRight * 0.3f + new Vector3(0.0f, 0.03f, 0.0f);
                                                     tama_pos[index] = model_pos + new Vector3(0.0f, 40f, 0.0f);
@@ -277,7 +277,7 @@ namespace ShadowMapping
                                             }
                                             if (shotCount == 3)
                                             {
-                                                if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                                if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                                 {
                                                     tama_muki[index] = cameraForward + cameraRight * -0.3f + new Vector3(0.0f, 0.03f, 0.0f);
                                                     tama_pos[index] = model_pos + new Vector3(0.0f, 40f, 0.0f);
@@ -307,7 +307,7 @@ namespace ShadowMapping
                                             ki = 0;
                                         if (ki == 0)
                                             se_ki_zero.Play(option_vol * 0.1f, 0.0f, 0.0f);
-                                        if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2)
+                                        if (camera_dis_time >= 50.0 && camera_dis_ls == 2)
                                         {
                                             tama_muki[index] = cameraForward + new Vector3(0.0f, 0.03f, 0.0f);
                                             tama_pos[index] = model_pos + new Vector3(0.0f, 40f, 0.0f);
@@ -348,7 +348,7 @@ namespace ShadowMapping
                 {
                     if (animationPlayer.CurrentClip == clip16 || animationPlayer.CurrentClip == clip17)
                     {
-                        if (AIM_mode && (double)return_AIM_anim == 0.0)
+                        if (AIM_mode && return_AIM_anim == 0.0)
                         {
                             return_AIM_anim = 0.001f;
                             animationPlayer.StartClip(clip21);
@@ -376,14 +376,14 @@ namespace ShadowMapping
             // From 85000 in the stage 1 opening, a small state machine in g_sagyo drives the
             // camera instead of the player. g_sagyo2 is the time spent in the current state, and
             // g_sagyo3 sets the tilt, capped at 4000.
-            if (main_screen && stage == 1 && (double)opening_demo >= 85000.0)
+            if (main_screen && stage == 1 && opening_demo >= 85000.0)
             {
                 pitch = 0.0f;
                 if (!paused)
                 {
                     // A camera_dis_time of 49 keeps the camera close (eye 1 back, side offset 0.4)
                     // until state 4, when camera_dis_ls becomes 2.
-                    if ((double)g_sagyo < 4.0)
+                    if (g_sagyo < 4.0)
                     {
                         camera_dis_ls = 1;
                         camera_dis_time = 49f;
@@ -393,37 +393,37 @@ namespace ShadowMapping
                         camera_dis_ls = 2;
                     // State 0 lasts 5000 ms of g_sagyo2. Turning starts once g_sagyo3 passes 2000,
                     // giving 3000 ms × 0.0005 = 1.5 rad.
-                    if ((double)g_sagyo == 0.0)
+                    if (g_sagyo == 0.0)
                     {
                         turn = 0.0f;
                         g_sagyo3 += elapsedMilliseconds;
-                        if ((double)g_sagyo3 > 4000.0)
+                        if (g_sagyo3 > 4000.0)
                             g_sagyo3 = 4000f;
-                        if ((double)g_sagyo3 > 2000.0)
+                        if (g_sagyo3 > 2000.0)
                             turn = elapsedMilliseconds * 0.0005f;
-                        if ((double)g_sagyo2 > 5000.0)
+                        if (g_sagyo2 > 5000.0)
                         {
                             g_sagyo2 = 0.0f;
                             g_sagyo = 1f;
                         }
                     }
                     // State 1 is a 1000 ms hold with the tilt pinned at its top.
-                    if ((double)g_sagyo == 1.0)
+                    if (g_sagyo == 1.0)
                     {
                         turn = 0.0f;
                         g_sagyo3 = 4000f;
-                        if ((double)g_sagyo2 > 1000.0)
+                        if (g_sagyo2 > 1000.0)
                         {
                             g_sagyo2 = 0.0f;
                             g_sagyo = 2f;
                         }
                     }
                     // State 2 lasts 3300 ms at -0.0005 rad/ms, about -1.65 rad in total.
-                    if ((double)g_sagyo == 2.0)
+                    if (g_sagyo == 2.0)
                     {
                         turn = elapsedMilliseconds * -0.0005f;
                         g_sagyo3 = 4000f;
-                        if ((double)g_sagyo2 > 3300.0)
+                        if (g_sagyo2 > 3300.0)
                         {
                             g_sagyo2 = 0.0f;
                             g_sagyo = 3f;
@@ -431,17 +431,17 @@ namespace ShadowMapping
                     }
                     // State 3 lasts 700 ms at -0.001 rad/ms, -0.7 rad in total. State 4 holds
                     // still until g_sagyo is reset.
-                    if ((double)g_sagyo == 3.0)
+                    if (g_sagyo == 3.0)
                     {
                         turn = elapsedMilliseconds * -0.001f;
                         g_sagyo3 = 4000f;
-                        if ((double)g_sagyo2 > 700.0)
+                        if (g_sagyo2 > 700.0)
                         {
                             g_sagyo2 = 0.0f;
                             g_sagyo = 4f;
                         }
                     }
-                    if ((double)g_sagyo == 4.0)
+                    if (g_sagyo == 4.0)
                     {
                         turn = 0.0f;
                         g_sagyo3 = 4000f;
@@ -451,12 +451,12 @@ namespace ShadowMapping
                     cameraForward.Y = -0.3f + g_sagyo3 * 0.00015f;
                 }
             }
-            else if (sub_screen == 1 && (double)fadein > 900.0 || hp < 1 && main_screen || bed_ivt)
+            else if (sub_screen == 1 && fadein > 900.0 || hp < 1 && main_screen || bed_ivt)
             {
                 pitch = -elapsedMilliseconds * 0.002f;
                 turn = 0.0f;
             }
-            else if (sub_screen == 0 && main_screen && ((double)fadein < 900.0 && (double)fadein > 250.0))
+            else if (sub_screen == 0 && main_screen && (fadein < 900.0 && fadein > 250.0))
             {
                 pitch = elapsedMilliseconds * 0.002f;
             }
@@ -464,7 +464,7 @@ namespace ShadowMapping
             {
                 // In stage 2, camera input is blocked only when ivtfg[59] > 0, ivt_time > 0 and
                 // ivtfg[5] < 99 all hold. On other stages ivt_time does not block it.
-                if (hp > 0 && (int)ijo != 2 && ((int)ijo != 3 && (int)ijo2 != 2 && ((int)ijo2 != 3 && !tsukamareta)) && ((double)main_msg_time == 0.0 && shop_screen == 0 && (save_screen == 0 && (double)ALL_STOP == 0.0) && ((double)opening_demo == 0.0 && (stage != 2 || ivtfg[59] <= 0 || !((double)ivt_time > 0.0) || ivtfg[5] >= 99))))
+                if (hp > 0 && ijo != 2 && (ijo != 3 && ijo2 != 2 && (ijo2 != 3 && !tsukamareta)) && (main_msg_time == 0.0 && shop_screen == 0 && (save_screen == 0 && ALL_STOP == 0.0) && (opening_demo == 0.0 && (stage != 2 || ivtfg[59] <= 0 || !(ivt_time > 0.0) || ivtfg[5] >= 99))))
                 {
                     if (!keyctrl)
                     {
@@ -485,13 +485,13 @@ namespace ShadowMapping
                         // range -1..1, so a 10 px move acts like a 0.4 stick deflection.
                         float mouseDeltaY = (mouse_posOLD.Y - mouse_pos.Y);
                         float mouseDeltaX = (mouse_posOLD.X - mouse_pos.X);
-                        if ((double)mouseDeltaY > 25.0)
+                        if (mouseDeltaY > 25.0)
                             mouseDeltaY = 25f;
-                        if ((double)mouseDeltaX > 25.0)
+                        if (mouseDeltaX > 25.0)
                             mouseDeltaX = 25f;
-                        if ((double)mouseDeltaY < -25.0)
+                        if (mouseDeltaY < -25.0)
                             mouseDeltaY = -25f;
-                        if ((double)mouseDeltaX < -25.0)
+                        if (mouseDeltaX < -25.0)
                             mouseDeltaX = -25f;
                         pitch = -(mouseDeltaY / 25f) * elapsedMilliseconds * (0.002f + (option_rs_sensitivity * 0.0002f - 0.001f)) * option_y_change;
                         turn = highspeed <= 0f ?
@@ -499,7 +499,7 @@ namespace ShadowMapping
                             mouseDeltaX / 25f * elapsedMilliseconds * 2f * (0.002f + (option_rs_sensitivity * 0.0002f - 0.001f)) * option_x_change;
                     }
                 }
-                else if ((hp <= 0 || (int)ijo == 2 || ((int)ijo == 3 || (int)ijo2 == 2) || ((int)ijo2 == 3 || (double)main_msg_time > 0.0 || (shop_screen > 0 || save_screen > 0) || ((double)ALL_STOP > 0.0 || (double)opening_demo > 0.0 && (double)opening_demo < 85000.0 || tsukamareta))))
+                else if ((hp <= 0 || ijo == 2 || (ijo == 3 || ijo2 == 2) || (ijo2 == 3 || main_msg_time > 0.0 || (shop_screen > 0 || save_screen > 0) || (ALL_STOP > 0.0 || opening_demo > 0.0 && opening_demo < 85000.0 || tsukamareta))))
                 {
                     pitch = 0.0f;
                     turn = 0.0f;
@@ -522,7 +522,7 @@ namespace ShadowMapping
                 // For a unit forward, this dot product is about cos²(pitch), so the > 0.5 test
                 // keeps pitch within roughly ±45°. It also keeps cameraForward away from vertical,
                 // where Cross(Up, forward) would collapse to zero.
-                if ((double)Vector3.Dot(newForward, flatFront) > 0.5)
+                if (Vector3.Dot(newForward, flatFront) > 0.5)
                 {
                     // Renormalising keeps repeated rotations from drifting in length.
                     cameraForward = Vector3.Normalize(newForward);
@@ -534,7 +534,7 @@ namespace ShadowMapping
                     // under the limit.
                     if (sub_screen == 0)
                     {
-                        if ((double)cameraForward.Y > 0.0)
+                        if (cameraForward.Y > 0.0)
                             cameraForward.Y -= elapsedMilliseconds * 1E-05f;
                         else
                             cameraForward.Y += elapsedMilliseconds * 1E-05f;
@@ -551,7 +551,7 @@ namespace ShadowMapping
             {
                 // Movement is blocked during the first 500 ms of dmgtime, while AIM_kirikae is
                 // set, during events and messages, and on collision unless tsukamareta.
-                if (hp > 0 && !AIM_kirikae && ((!syototsu_shita || syototsu_shita && tsukamareta) && (int)ijo != 2 && ((int)ijo != 3 && (int)ijo2 != 2 && ((int)ijo2 != 3 && (double)main_msg_time == 0.0))) && (((double)dmgtime == 0.0 || (double)dmgtime > 500.0) && (double)ivt_time == 0.0 && (double)opening_demo == 0.0))
+                if (hp > 0 && !AIM_kirikae && ((!syototsu_shita || syototsu_shita && tsukamareta) && ijo != 2 && (ijo != 3 && ijo2 != 2 && (ijo2 != 3 && main_msg_time == 0.0))) && ((dmgtime == 0.0 || dmgtime > 500.0) && ivt_time == 0.0 && opening_demo == 0.0))
                 {
                     // cameraForward has a vertical component, so walking along it would change
                     // height. Y is saved here and written back after all stepping, which keeps
@@ -575,7 +575,7 @@ namespace ShadowMapping
                     else if (AIM_mode && !tsukamareta)
                     {
                         // No stepping while a fire clip plays or the return-from-aim clip runs.
-                        if ((double)return_AIM_anim == 0.0 && animationPlayer.CurrentClip != clip16 && animationPlayer.CurrentClip != clip17)
+                        if (return_AIM_anim == 0.0 && animationPlayer.CurrentClip != clip16 && animationPlayer.CurrentClip != clip17)
                         {
                             // Speeds are in units per ms, first value with speedup 1 and second
                             // without: aim 0.07 or 0.06, walk 0.14 or 0.09, dash 0.22 or 0.16. A
@@ -626,7 +626,7 @@ namespace ShadowMapping
                     {
                         if (speedup == 1)
                         {
-                            if ((double)highspeed == 0.0)
+                            if (highspeed == 0.0)
                             {
                                 if (!dash)
                                 {
@@ -760,16 +760,16 @@ namespace ShadowMapping
                     // is true. It is skipped while jumping, during a fire clip, during the
                     // return-from-aim clip and in the first 500 ms of damage.
                     if (!jump_fg && !tsukamareta && ((gpState.ThumbSticks.Left.Y != 0.0f || gpState.ThumbSticks.Left.X != 0.0f) || keyctrl &&
-                        (keyState.IsKeyDown(keyW) || keyState.IsKeyDown(keyS) || keyState.IsKeyDown(keyA) || keyState.IsKeyDown(keyD))) && (animationPlayer.CurrentClip != clip16 && animationPlayer.CurrentClip != clip17 && ((!AIM_mode || AIM_mode && (double)return_AIM_anim == 0.0) && ((double)dmgtime == 0.0 || (double)dmgtime > 500.0))))
+                        (keyState.IsKeyDown(keyW) || keyState.IsKeyDown(keyS) || keyState.IsKeyDown(keyA) || keyState.IsKeyDown(keyD))) && (animationPlayer.CurrentClip != clip16 && animationPlayer.CurrentClip != clip17 && ((!AIM_mode || AIM_mode && return_AIM_anim == 0.0) && (dmgtime == 0.0 || dmgtime > 500.0))))
                     {
                         // ashioto starts as a running marker when movement begins and is zeroed
                         // again at idle.
-                        if ((double)ashioto == 0.0)
+                        if (ashioto == 0.0)
                             ashioto = 0.0001f;
                         // During highspeed the forward clip plays whatever the direction.
-                        if (((double)gpState.ThumbSticks.Left.Y > 0.0f || keyctrl && keyState.IsKeyDown(keyW) || (double)highspeed > 0.0f))
+                        if ((gpState.ThumbSticks.Left.Y > 0.0f || keyctrl && keyState.IsKeyDown(keyW) || highspeed > 0.0f))
                         {
-                            if ((double)highspeed > 0.0)
+                            if (highspeed > 0.0)
                                 animationPlayer.StartClip2(clip);
                             else if (keyctrl && keyState.IsKeyDown(keyW))
                             {
@@ -784,7 +784,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip11);
                                 anim_ptn = 0;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X < 0.0f && (double)gpState.ThumbSticks.Left.Y < -(double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X < 0.0f && gpState.ThumbSticks.Left.Y < -gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -797,7 +797,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip13);
                                 anim_ptn = 3;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X < 0.0f && (double)gpState.ThumbSticks.Left.Y >= -(double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X < 0.0f && gpState.ThumbSticks.Left.Y >= -gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -810,7 +810,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip11);
                                 anim_ptn = 0;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X > 0.0f && (double)gpState.ThumbSticks.Left.Y < (double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X > 0.0f && gpState.ThumbSticks.Left.Y < gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -823,7 +823,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip12);
                                 anim_ptn = 2;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X > 0.0f && (double)gpState.ThumbSticks.Left.Y >= (double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X > 0.0f && gpState.ThumbSticks.Left.Y >= gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -850,7 +850,7 @@ namespace ShadowMapping
                                 anim_ptn = 0;
                             }
                         }
-                        else if ((double)gpState.ThumbSticks.Left.Y < 0.0f || keyctrl && keyState.IsKeyDown(keyS))
+                        else if (gpState.ThumbSticks.Left.Y < 0.0f || keyctrl && keyState.IsKeyDown(keyS))
                         {
                             if (keyctrl && keyState.IsKeyDown(keyS))
                             {
@@ -865,7 +865,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip15);
                                 anim_ptn = 5;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X < 0.0f && (double)-gpState.ThumbSticks.Left.Y < -(double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X < 0.0f && -gpState.ThumbSticks.Left.Y < -gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -878,7 +878,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip13);
                                 anim_ptn = 3;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X < 0.0f && (double)-gpState.ThumbSticks.Left.Y >= -(double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X < 0.0f && -gpState.ThumbSticks.Left.Y >= -gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -891,7 +891,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip15);
                                 anim_ptn = 5;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X > 0.0f && (double)-gpState.ThumbSticks.Left.Y < (double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X > 0.0f && -gpState.ThumbSticks.Left.Y < gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -904,7 +904,7 @@ namespace ShadowMapping
                                     animationPlayer.StartClip2(clip12);
                                 anim_ptn = 2;
                             }
-                            else if ((double)gpState.ThumbSticks.Left.X > 0.0f && (double)-gpState.ThumbSticks.Left.Y >= (double)gpState.ThumbSticks.Left.X)
+                            else if (gpState.ThumbSticks.Left.X > 0.0f && -gpState.ThumbSticks.Left.Y >= gpState.ThumbSticks.Left.X)
                             {
                                 if (!AIM_mode)
                                 {
@@ -931,7 +931,7 @@ namespace ShadowMapping
                                 anim_ptn = 5;
                             }
                         }
-                        else if ((double)gpState.ThumbSticks.Left.X < 0.0f || keyctrl && keyState.IsKeyDown(keyA))
+                        else if (gpState.ThumbSticks.Left.X < 0.0f || keyctrl && keyState.IsKeyDown(keyA))
                         {
                             if (!AIM_mode)
                             {
@@ -944,7 +944,7 @@ namespace ShadowMapping
                                 animationPlayer.StartClip2(clip13);
                             anim_ptn = 3;
                         }
-                        else if (((double)gpState.ThumbSticks.Left.X > 0.0f || keyctrl && keyState.IsKeyDown(keyD)))
+                        else if ((gpState.ThumbSticks.Left.X > 0.0f || keyctrl && keyState.IsKeyDown(keyD)))
                         {
                             if (!AIM_mode)
                             {
@@ -970,10 +970,10 @@ namespace ShadowMapping
                                 stopanim_time = 0.001f;
                                 stopanim_ptn = 0;
                             }
-                            else if ((double)shoot_waittime > 0.0)
+                            else if (shoot_waittime > 0.0)
                             {
                                 GamePadState gamePadState = gpState;
-                                if (gamePadState.Triggers.Right <= 0.4 && (double)return_AIM_anim == 0.0)
+                                if (gamePadState.Triggers.Right <= 0.4 && return_AIM_anim == 0.0)
                                 {
                                     return_AIM_anim = 0.001f;
                                     animationPlayer.StartClip2(clip21);
@@ -987,7 +987,7 @@ namespace ShadowMapping
                         gpState.ThumbSticks.Left.X != 0.0))
                         dame_msg_timer = 0.0f;
                 }
-                else if ((double)dmgtime > 0.0 && (double)dmgtime <= 500.0 && hp > 0)
+                else if (dmgtime > 0.0 && dmgtime <= 500.0 && hp > 0)
                 {
                     AIM_kirikae = false;
                     AIM_mode = false;
@@ -1035,13 +1035,13 @@ namespace ShadowMapping
                 eyePos = model_pos + cameraForward * 80f;
             else if (bed_ivt)
                 eyePos = model_pos + cameraForward * 80f;
-            else if ((double)fadein == 0.0)
+            else if (fadein == 0.0)
                 eyePos = model_pos + cameraForward * -(50f - camera_dis_time);
-            else if (sub_screen == 1 && (double)fadein > 900.0)
+            else if (sub_screen == 1 && fadein > 900.0)
                 eyePos = model_pos + cameraForward * 50f;
             else
                 eyePos = model_pos + cameraForward * -50f;
-            if (title_screen == 1 && (double)maker_logo_life == 0.0)
+            if (title_screen == 1 && maker_logo_life == 0.0)
                 view = Matrix.CreateLookAt(new Vector3(0.0f, 36f, 27f), new Vector3(-4f, 30f, 0.0f), Vector3.Up);
             else if (title_screen == 2)
                 view = Matrix.CreateLookAt(new Vector3(10f, 38f, 37f), new Vector3(-14f, 30f, 11f), Vector3.Up);
@@ -1050,7 +1050,7 @@ namespace ShadowMapping
             else if (main_screen && hp < 1)
                 view = Matrix.CreateLookAt(eyePos + cameraRight * 25f + new Vector3(0.0f, 30f, 0.0f), new Vector3(0.0f, 40f, 0.0f) + model_pos,
                     Vector3.Up);
-            else if (main_screen && stage == 1 && (double)opening_demo > 0.0)
+            else if (main_screen && stage == 1 && opening_demo > 0.0)
             {
                 // This exact test holds only while opening_demo still equals its starting value
                 // 0.001f, before the increment below has moved it. It therefore also repeats on
@@ -1070,34 +1070,34 @@ namespace ShadowMapping
                 // each offset is 0 when the segment begins. For example, 0.005 × 2000 = 10, so the
                 // eye Y runs from 118 at 2000 to 93 at 7000. If a start time moves, its constant
                 // must move with it.
-                if ((double)opening_demo < 2000.0)
+                if (opening_demo < 2000.0)
                     view = Matrix.CreateLookAt(new Vector3(223f, 118f, -98f), new Vector3(214f, 120f,-103f), Vector3.Up);
-                else if ((double)opening_demo < 7000.0)
+                else if (opening_demo < 7000.0)
                     view = Matrix.CreateLookAt(new Vector3(223f, 118f - (opening_demo * 0.005f - 10.0f), -98f + (opening_demo * 0.001f - 2.0f)),
                         new Vector3(214f, 120f, -103f), Vector3.Up);
-                else if ((double)opening_demo < 12000.0)
+                else if (opening_demo < 12000.0)
                     view = Matrix.CreateLookAt(new Vector3(223f - (opening_demo * 0.004f - 28.0f), 93f, -93f + (opening_demo * 0.002f - 14.0f)), new Vector3(
                         214f - (opening_demo * 0.008f - 56.0f), 120f - (opening_demo * 0.005f - 35.0f), -103f), Vector3.Up);
-                else if ((double)opening_demo < 13000.0)
+                else if (opening_demo < 13000.0)
                     view = Matrix.CreateLookAt(new Vector3(203f - (opening_demo * 0.008f - 96.0f), 93f, -83f + (opening_demo * 0.004f - 48.0f)), new Vector3(
                         174f + (opening_demo * 0.002f - 24.0f), 95f, -103f + (opening_demo * 0.01f - 120.0f)), Vector3.Up);
-                else if ((double)opening_demo < 18000.0)
+                else if (opening_demo < 18000.0)
                     view = Matrix.CreateLookAt(new Vector3(195f - (opening_demo * 0.035f - 455.0f), 93f + (opening_demo * 0.002f - 26.0f), -79f + (
                         opening_demo * 0.035f - 455.0f)), new Vector3(176f - (opening_demo * 0.04f - 520.0f), 95f + (opening_demo * 0.006f - 78.0f), -93f +
                         (opening_demo * 0.04f - 520.0f)), Vector3.Up);
-                else if ((double)opening_demo < 20000.0)
+                else if (opening_demo < 20000.0)
                     view = Matrix.CreateLookAt(new Vector3(20f - (opening_demo * 0.01f - 180.0f), 103f + (opening_demo * 0.006f - 108.0f), 96f + (
                         opening_demo * 0.001f - 18.0f)), new Vector3(-24f, 125f, 107f + (opening_demo * 0.004f - 72.0f)), Vector3.Up);
-                else if ((double)opening_demo < 23000.0)
+                else if (opening_demo < 23000.0)
                     view = Matrix.CreateLookAt(new Vector3(0.0f - (opening_demo * 0.01f - 200.0f), 115f, 98f - (opening_demo * 0.006f - 120.0f)), new Vector3(
                         -24f + (opening_demo * 0.01f - 200.0f), 125f, 115f), Vector3.Up);
-                else if ((double)opening_demo < 26100.0)
+                else if (opening_demo < 26100.0)
                     view = Matrix.CreateLookAt(new Vector3(-30f + (opening_demo * 0.08f - 1840.0f), 115f + (opening_demo * 0.003f - 69.0f), 80f), new Vector3(
                         6f + (opening_demo * 0.07f - 1610.0f), 125f, 115f), Vector3.Up);
-                else if ((double)opening_demo < 28000.0)
+                else if (opening_demo < 28000.0)
                     view = Matrix.CreateLookAt(new Vector3(218f, 124f + (opening_demo * 0.002f - 52.2f), 80f - (opening_demo * 0.002f - 52.2f)), new Vector3(
                         223f, 125f, 115f), Vector3.Up);
-                else if ((double)opening_demo < 30000.0)
+                else if (opening_demo < 30000.0)
                 {
                     // This segment lasts one frame: its first frame starts clip22 and jumps the
                     // clock to 30000.
@@ -1106,56 +1106,56 @@ namespace ShadowMapping
                         animationPlayer.StartClip(clip22);
                     opening_demo = 30000f;
                 }
-                else if ((double)opening_demo >= 30000.0 && (double)opening_demo < 33000.0)
+                else if (opening_demo >= 30000.0 && opening_demo < 33000.0)
                     view = Matrix.CreateLookAt(new Vector3(218f, 128f, 76f), new Vector3(223f, 125f, 115f), Vector3.Up);
-                else if ((double)opening_demo >= 33000.0 && (double)opening_demo < 36000.0)
+                else if (opening_demo >= 33000.0 && opening_demo < 36000.0)
                 {
                     view = Matrix.CreateLookAt(new Vector3(96f - (opening_demo * 0.015f - 450.0f), 116f, 100f), new Vector3(-4f, 120f, 110f), Vector3.Up);
-                    if ((double)opening_demo > 33500.0 && ivtfg[1] == 0)
+                    if (opening_demo > 33500.0 && ivtfg[1] == 0)
                         ivtfg[1] = 1;
                 }
-                else if ((double)opening_demo > 37000.0 && (double)opening_demo < 40000.0)
+                else if (opening_demo > 37000.0 && opening_demo < 40000.0)
                     view = Matrix.CreateLookAt(new Vector3(6f, 116f - (opening_demo * 0.002f - 74.0f), 100f), new Vector3(-4f, 120f - (opening_demo * 0.004f - 148.0f), 110f), Vector3.Up);
-                else if ((double)opening_demo >= 40000.0 && (double)opening_demo < 41000.0)
+                else if (opening_demo >= 40000.0 && opening_demo < 41000.0)
                     view = Matrix.CreateLookAt(new Vector3(6f, 110f, 100f), new Vector3(-4f, 108f, 110f), Vector3.Up);
-                else if ((double)opening_demo >= 41000.0 && (double)opening_demo < 46000.0)
+                else if (opening_demo >= 41000.0 && opening_demo < 46000.0)
                 {
                     view = Matrix.CreateLookAt(new Vector3(218f, 110f, 76f), new Vector3(223f, 115f, 115f), Vector3.Up);
                     if (animationPlayer.CurrentClip != clip17 && animationPlayer.CurrentClip != clip18)
                         animationPlayer.StartClip(clip18);
-                    if ((double)opening_demo > 44500.0 && ivtfg[1] == 3)
+                    if (opening_demo > 44500.0 && ivtfg[1] == 3)
                         ivtfg[1] = 4;
                 }
-                else if ((double)opening_demo >= 47000.0 && (double)opening_demo < 50000.0)
+                else if (opening_demo >= 47000.0 && opening_demo < 50000.0)
                     view = Matrix.CreateLookAt(new Vector3(218f, 110f, 76f - (opening_demo * 0.04f- 1830.0f)), new Vector3(223f, 115f, 115f), Vector3.Up);
-                else if ((double)opening_demo >= 50000.0 && (double)opening_demo < 52000.0)
+                else if (opening_demo >= 50000.0 && opening_demo < 52000.0)
                 {
                     // ivtfg[2] steps through 0, 2, 3, 4, 6, 8, 10, 12, 14, 16 at fixed times, each
                     // step playing one sound. Each test checks the previous step, so no sound
                     // repeats.
-                    if ((double)opening_demo >= 50300.0 && ivtfg[2] == 0)
+                    if (opening_demo >= 50300.0 && ivtfg[2] == 0)
                     {
                         ivtfg[2] = 2;
                         se_pzl_a_set.Play(option_vol * 0.1f, 0.0f, 0.0f);
                     }
                     view = Matrix.CreateLookAt(new Vector3(218f, 110f, -94f), new Vector3(223f, 115f, 115f), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 52000.0 && (double)opening_demo < 53000.0)
+                else if (opening_demo >= 52000.0 && opening_demo < 53000.0)
                 {
                     view = Matrix.CreateLookAt(new Vector3(200f, 95f, 81f), new Vector3(179f, 93f, 0.0f), Vector3.Up);
-                    if ((double)opening_demo > 52500.0 && ivtfg[1] == 6)
+                    if (opening_demo > 52500.0 && ivtfg[1] == 6)
                         ivtfg[1] = 7;
                 }
-                else if ((double)opening_demo >= 54000.0 && (double)opening_demo < 56500.0)
+                else if (opening_demo >= 54000.0 && opening_demo < 56500.0)
                 {
                     // This segment sets no view, so the 52000–53000 shot stays on screen. After
                     // 56000, enemy players 1 and 2 switch to clip2.
-                    if ((double)opening_demo >= 54500.0 && ivtfg[2] == 2)
+                    if (opening_demo >= 54500.0 && ivtfg[2] == 2)
                     {
                         ivtfg[2] = 3;
                         se_pzl_a_set.Play(option_vol * 0.1f, 0.0f, 0.0f);
                     }
-                    if ((double)opening_demo > 56000.0)
+                    if (opening_demo > 56000.0)
                     {
                         if (teki_animationPlayer[1].CurrentClip != teki_clip2[1])
                             teki_animationPlayer[1].StartClip(teki_clip2[1]);
@@ -1163,44 +1163,44 @@ namespace ShadowMapping
                             teki_animationPlayer[2].StartClip(teki_clip2[2]);
                     }
                 }
-                else if ((double)opening_demo >= 56500.0 && (double)opening_demo < 57800.0)
+                else if (opening_demo >= 56500.0 && opening_demo < 57800.0)
                     view = Matrix.CreateLookAt(new Vector3(200f + (opening_demo * 0.01f - 565.0f), 95f + (opening_demo * 0.02f - 1130.0f), 81f - (
                         opening_demo * 0.12f - 6780.0f)), new Vector3(179f + (opening_demo * 0.02f - 1130.0f), 93f, 0.0f - (opening_demo * 0.12f -
                         6780.0f)), Vector3.Up);
-                else if ((double)opening_demo >= 57800.0 && (double)opening_demo < 60500.0)
+                else if (opening_demo >= 57800.0 && opening_demo < 60500.0)
                     view = Matrix.CreateLookAt(new Vector3(213f, 121f, -75f), new Vector3(205f, 93f, -156f), Vector3.Up);
-                else if ((double)opening_demo >= 60500.0 && (double)opening_demo < 61000.0)
+                else if (opening_demo >= 60500.0 && opening_demo < 61000.0)
                     view = Matrix.CreateLookAt(new Vector3(110f - (opening_demo * 0.12f - 7260.0f), 110f, 20f - (opening_demo * 0.12f - 7260.0f)),
                         new Vector3(-4f - (
                         opening_demo * 0.12f - 7260.0f), 110f, -120f - (opening_demo * 0.12f - 7260.0f)), Vector3.Up);
-                else if ((double)opening_demo >= 61000.0 && (double)opening_demo < 63400.0)
+                else if (opening_demo >= 61000.0 && opening_demo < 63400.0)
                     view = Matrix.CreateLookAt(new Vector3(50f + (opening_demo * 0.02f - 1220.0f), 110f, -40f - (opening_demo * 0.02f - 1220.0f)),
                         new Vector3(-64f + (opening_demo * 0.01f - 610.0f), 110f, -180f + (opening_demo * 0.01f -
                         610f)), Vector3.Up);
-                else if ((double)opening_demo >= 63400.0 && (double)opening_demo < 69000.0)
+                else if (opening_demo >= 63400.0 && opening_demo < 69000.0)
                 {
-                    if ((double)opening_demo > 66000.0 && ivtfg[2] == 3)
+                    if (opening_demo > 66000.0 && ivtfg[2] == 3)
                     {
                         ivtfg[2] = 4;
                         se_pzl_b_timeout.Play(option_vol * 0.1f, 0.0f, 0.0f);
                     }
                     if (teki_animationPlayer[0].CurrentClip != teki_clip2[0])
                         teki_animationPlayer[0].StartClip(teki_clip2[0]);
-                    if (ivtfg[1] == 9 && (double)opening_demo > 65500.0)
+                    if (ivtfg[1] == 9 && opening_demo > 65500.0)
                     {
                         ivtfg[1] = 10;
                         // Every free smoke slot (time 0) starts at the same point, with no count
                         // limit.
                         for (int index = 0; index < shootsmokeparticlesconc_time.Length; ++index)
                         {
-                            if ((double)shootsmokeparticlesconc_time[index] == 0.0)
+                            if (shootsmokeparticlesconc_time[index] == 0.0)
                             {
                                 shootsmokeparticlesconc_time[index] = 0.001f;
                                 shootsmokeparticlesconc_pos[index] = new Vector3(-4f, 110f, 113f);
                             }
                         }
                     }
-                    if (ivtfg[1] == 10 && (double)opening_demo > 66000.0)
+                    if (ivtfg[1] == 10 && opening_demo > 66000.0)
                     {
                         // Two storms start at one point, the second 2 units lower, with sizes 0
                         // and 1.
@@ -1225,20 +1225,20 @@ namespace ShadowMapping
                     }
                     view = Matrix.CreateLookAt(new Vector3(60f + (opening_demo * 0.01f - 634.0f), 115f, 60f - (opening_demo * 0.01f - 634.0f)), new Vector3(-4f, 120f, 115f), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 69000.0 && (double)opening_demo < 72000.0)
+                else if (opening_demo >= 69000.0 && opening_demo < 72000.0)
                 {
-                    if ((double)opening_demo >= 71700.0 && ivtfg[2] == 4)
+                    if (opening_demo >= 71700.0 && ivtfg[2] == 4)
                     {
                         ivtfg[2] = 6;
                         se_pzl_a_set.Play(option_vol * 0.1f, 0.0f, 0.0f);
                     }
                     view = Matrix.CreateLookAt(new Vector3(116f + (opening_demo * 0.01f - 690.0f), 115f, 4f), new Vector3(-4f, 120f - (opening_demo * 0.01f - 690.0f), 115f - (opening_demo * 0.04f - 2760.0f)), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 72000.0 && (double)opening_demo < 73000.0)
+                else if (opening_demo >= 72000.0 && opening_demo < 73000.0)
                     view = Matrix.CreateLookAt(new Vector3(146f, 115f, 4f), new Vector3(-4f, 90f, -5f), Vector3.Up);
-                else if ((double)opening_demo >= 73000.0 && (double)opening_demo < 74500.0)
+                else if (opening_demo >= 73000.0 && opening_demo < 74500.0)
                     view = Matrix.CreateLookAt(new Vector3(90f, 80f, 15f), new Vector3(-4f, 75f, 20f), Vector3.Up);
-                else if ((double)opening_demo >= 74500.0 && (double)opening_demo < 81000.0)
+                else if (opening_demo >= 74500.0 && opening_demo < 81000.0)
                 {
                     if (animationPlayer.CurrentClip != clip19)
                         animationPlayer.StartClip(clip19);
@@ -1247,18 +1247,18 @@ namespace ShadowMapping
                         // g_sagyovec drifts -0.02 per ms: Z from 75000 to 78000 (-60), X from
                         // 78000 to 79500 (-30), then Y from 79500 to 84500 across this and the
                         // next segment (-100). It is zeroed when the opening starts.
-                        if ((double)opening_demo > 75000.0 && (double)opening_demo < 78000.0)
+                        if (opening_demo > 75000.0 && opening_demo < 78000.0)
                             g_sagyovec.Z -= elapsedMilliseconds * 0.02f;
-                        if ((double)opening_demo >= 78000.0 && (double)opening_demo < 79500.0)
+                        if (opening_demo >= 78000.0 && opening_demo < 79500.0)
                             g_sagyovec.X -= elapsedMilliseconds * 0.02f;
-                        if ((double)opening_demo >= 79500.0)
+                        if (opening_demo >= 79500.0)
                             g_sagyovec.Y -= elapsedMilliseconds * 0.02f;
                     }
                     view = Matrix.CreateLookAt(new Vector3(80f + (opening_demo * 0.01f - 745.0f), 95f, -40f + (opening_demo * 0.01f - 745.0f)), new Vector3(110f + (opening_demo * 0.02f - 1490.0f), 95f, 20f + (opening_demo * 0.01f - 745.0f)), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 81000.0 && (double)opening_demo < 85000.0)
+                else if (opening_demo >= 81000.0 && opening_demo < 85000.0)
                 {
-                    if (!paused && (double)opening_demo < 84500.0)
+                    if (!paused && opening_demo < 84500.0)
                         g_sagyovec.Y -= elapsedMilliseconds * 0.02f;
                     view = Matrix.CreateLookAt(new Vector3(280f, 70f + (opening_demo * 0.005f - 405.0f), 180f), new Vector3(216f, 30f, 132f), Vector3.Up);
                     // This reset makes the camera state machine begin in state 0 at 85000.
@@ -1266,14 +1266,14 @@ namespace ShadowMapping
                     g_sagyo2 = 0.0f;
                     g_sagyo3 = 0.0f;
                 }
-                else if ((double)opening_demo >= 85000.0 && (double)opening_demo < 95800.0)
+                else if (opening_demo >= 85000.0 && opening_demo < 95800.0)
                 {
-                    if ((double)opening_demo >= 93000.0 && ivtfg[2] == 6)
+                    if (opening_demo >= 93000.0 && ivtfg[2] == 6)
                     {
                         ivtfg[2] = 8;
                         se_exit3.Play(option_vol * 0.1f, 0.0f, 0.0f);
                     }
-                    if ((double)opening_demo >= 94500.0 && ivtfg[2] == 8)
+                    if (opening_demo >= 94500.0 && ivtfg[2] == 8)
                     {
                         ivtfg[2] = 10;
                         se_exit3b.Play(option_vol * 0.1f, 0.0f, 0.0f);
@@ -1309,7 +1309,7 @@ namespace ShadowMapping
                         teki_clip3[0] = tag.AnimationClips["motion_03"];
                         teki_animationPlayer[0].StartClip(teki_clip[0]);
                     }
-                    if ((double)opening_demo >= 95500.0 && teki_animationPlayer[0].CurrentClip != teki_clip3[0])
+                    if (opening_demo >= 95500.0 && teki_animationPlayer[0].CurrentClip != teki_clip3[0])
                         teki_animationPlayer[0].StartClip(teki_clip3[0]);
                     // These are cleared on every frame of this segment.
                     giseisya[1] = null;
@@ -1321,108 +1321,108 @@ namespace ShadowMapping
                         ((50f - camera_dis_time) / 50f)) +
                         new Vector3(0.0f, 50f, 0.0f)) + model_pos, Vector3.Up);
                 }
-                else if ((double)opening_demo >= 95800.0 && (double)opening_demo < 96500.0)
+                else if (opening_demo >= 95800.0 && opening_demo < 96500.0)
                     view = Matrix.CreateLookAt(new Vector3(210f, 25f, 20f), new Vector3(231f, 19f, 0.0f), Vector3.Up);
-                else if ((double)opening_demo >= 96500.0 && (double)opening_demo < 97100.0)
+                else if (opening_demo >= 96500.0 && opening_demo < 97100.0)
                 {
-                    if ((double)opening_demo >= 96700.0 && animationPlayer.CurrentClip != clip10)
+                    if (opening_demo >= 96700.0 && animationPlayer.CurrentClip != clip10)
                         animationPlayer.StartClip(clip10);
                     view = Matrix.CreateLookAt(new Vector3(210f + (opening_demo * 0.1f - 9650.0f), 25f, 20f - (opening_demo * 0.05f - 4825.0f)),
                         new Vector3(231f - (opening_demo * 0.1f - 9650.0f), 25f, 0.0f + (opening_demo * 0.1f - 9650.0f)), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 97100.0 && (double)opening_demo < 101600.0)
+                else if (opening_demo >= 97100.0 && opening_demo < 101600.0)
                     view = Matrix.CreateLookAt(new Vector3(270f - (opening_demo * 0.01f - 971.0f), 35f + (opening_demo * 0.01f - 971.0f), -10f + (
                         opening_demo * 0.01f - 971.0f)), new Vector3(171f, 20f, 60f - (opening_demo * 0.01f - 971.0f)), Vector3.Up);
-                else if ((double)opening_demo >= 101600.0 && (double)opening_demo < 107000.0)
+                else if (opening_demo >= 101600.0 && opening_demo < 107000.0)
                 {
                     if (animationPlayer.CurrentClip != clip4)
                         animationPlayer.StartClip(clip4);
                     view = Matrix.CreateLookAt(new Vector3(210f, 30f, 20f), new Vector3(231f, 14f, 0.0f), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 107000.0 && (double)opening_demo < 113000.0)
+                else if (opening_demo >= 107000.0 && opening_demo < 113000.0)
                     view = Matrix.CreateLookAt(new Vector3(182f + (opening_demo * 0.01f - 1070.0f), 40f, 23f), new Vector3(172f - (opening_demo * 0.01f - 1070.0f), 10f, 50f), Vector3.Up);
-                else if ((double)opening_demo >= 114000.0 && (double)opening_demo < 115000.0)
+                else if (opening_demo >= 114000.0 && opening_demo < 115000.0)
                     view = Matrix.CreateLookAt(new Vector3(230f, 35f, -20f), new Vector3(171f, 15f, 80f), Vector3.Up);
-                else if ((double)opening_demo >= 116000.0 && (double)opening_demo < 118000.0)
+                else if (opening_demo >= 116000.0 && opening_demo < 118000.0)
                 {
-                    if ((double)opening_demo >= 117000.0 && animationPlayer.CurrentClip != clip14)
+                    if (opening_demo >= 117000.0 && animationPlayer.CurrentClip != clip14)
                         animationPlayer.StartClip(clip14);
                     view = Matrix.CreateLookAt(new Vector3(230f, 35f, -20f + (opening_demo * 0.05f - 5800.0f)), new Vector3(171f - (opening_demo * 0.05f - 5800.0f), 15f + (opening_demo * 0.01f - 1170.0f), 80f - (opening_demo * 0.02f - 2320.0f)), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 118000.0 && (double)opening_demo < 123000.0)
+                else if (opening_demo >= 118000.0 && opening_demo < 123000.0)
                 {
-                    if ((double)opening_demo >= 119700.0 && animationPlayer.CurrentClip != clip4)
+                    if (opening_demo >= 119700.0 && animationPlayer.CurrentClip != clip4)
                         animationPlayer.StartClip(clip4);
-                    if ((double)opening_demo < 119500.0)
+                    if (opening_demo < 119500.0)
                         view = Matrix.CreateLookAt(new Vector3(230f, 35f, 80f), new Vector3(101f, 25f, 40f), Vector3.Up);
                     else
                         view = Matrix.CreateLookAt(new Vector3(270f, 30f, 20f), new Vector3(91f, 15f, 70f), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 124000.0 && (double)opening_demo < 126000.0)
+                else if (opening_demo >= 124000.0 && opening_demo < 126000.0)
                     view = Matrix.CreateLookAt(new Vector3(210f, 30f, 20f), new Vector3(231f, 14f, 0.0f), Vector3.Up);
-                else if ((double)opening_demo >= 126000.0 && (double)opening_demo < 129000.0)
+                else if (opening_demo >= 126000.0 && opening_demo < 129000.0)
                 {
                     if (teki_animationPlayer[0].CurrentClip != teki_clip[0])
                         teki_animationPlayer[0].StartClip(teki_clip[0]);
                     // From 127000 the model walks +Z at 0.01 per ms until Z reaches 55, then
                     // idles. Starting from the 43 placed on entry, that is 12 units, about 1200
                     // ms.
-                    if ((double)opening_demo >= 127000.0 &&
-                        (double)model_pos.Z < 55.0)
+                    if (opening_demo >= 127000.0 &&
+                        model_pos.Z < 55.0)
                     {
                         if (animationPlayer.CurrentClip != clip5)
                             animationPlayer.StartClip(clip5);
                         if (!paused)
                             model_pos.Z += elapsedMilliseconds * 0.01f;
                     }
-                    else if ((double)opening_demo >= 127300.0 && (double)model_pos.Z >= 55.0)
+                    else if (opening_demo >= 127300.0 && model_pos.Z >= 55.0)
                     {
                         if (animationPlayer.CurrentClip != clip4)
                             animationPlayer.StartClip(clip4);
                         model_pos.Z = 55f;
                     }
                     // The camera turns in steps every 100 ms. These vectors are not unit length.
-                    if ((double)opening_demo > 127900.0)
+                    if (opening_demo > 127900.0)
                         cameraForward = new Vector3(-0.4f, 0.0f, -0.6f);
-                    else if ((double)opening_demo > 127800.0)
+                    else if (opening_demo > 127800.0)
                         cameraForward = new Vector3(-0.3f, 0.0f, -0.7f);
-                    else if ((double)opening_demo > 127700.0)
+                    else if (opening_demo > 127700.0)
                         cameraForward = new Vector3(-0.2f, 0.0f, -0.8f);
-                    else if ((double)opening_demo > 127600.0)
+                    else if (opening_demo > 127600.0)
                         cameraForward = new Vector3(-0.1f, 0.0f, -0.9f);
-                    else if ((double)opening_demo > 127500.0)
+                    else if (opening_demo > 127500.0)
                         cameraForward = new Vector3(0.0f, 0.0f, -1f);
-                    else if ((double)opening_demo > 127400.0)
+                    else if (opening_demo > 127400.0)
                         cameraForward = new Vector3(0.1f, 0.0f, -0.9f);
-                    else if ((double)opening_demo > 127300.0)
+                    else if (opening_demo > 127300.0)
                         cameraForward = new Vector3(0.2f, 0.0f, -0.8f);
-                    else if ((double)opening_demo > 127200.0)
+                    else if (opening_demo > 127200.0)
                         cameraForward = new Vector3(0.25f, 0.0f, -0.75f);
                     // After 127500 the shot pans -0.05 per ms in X, reaching -75 by 129000.
-                    if ((double)opening_demo < 127500.0)
+                    if (opening_demo < 127500.0)
                         view = Matrix.CreateLookAt(new Vector3(270f, 30f, 20f), new Vector3(91f, 15f, 70f), Vector3.Up);
                     else
                         view = Matrix.CreateLookAt(new Vector3(270f - (opening_demo * 0.05f -6375f), 30f, 20f), new Vector3(91f -
                             (opening_demo * 0.05f - 6375f), 15f, 70f), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 129000.0 && (double)opening_demo < 130000.0)
+                else if (opening_demo >= 129000.0 && opening_demo < 130000.0)
                 {
-                    if ((double)opening_demo >= 129800.0 && teki_animationPlayer[0].CurrentClip != teki_clip3[0])
+                    if (opening_demo >= 129800.0 && teki_animationPlayer[0].CurrentClip != teki_clip3[0])
                         teki_animationPlayer[0].StartClip(teki_clip3[0]);
                     view = Matrix.CreateLookAt(new Vector3(195f - (opening_demo * 0.02f - 2580.0f), 30f - (opening_demo * 0.005f - 645.0f), 20f + (opening_demo * 0.02f - 2580f)), new Vector3(16f - (opening_demo * 0.04f - 5160.0f), 15f - (opening_demo * 0.005f - 645.0f), 70f -
                         (opening_demo * 0.25f - 32250.0f)), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 131000.0 && (double)opening_demo < 132000.0)
+                else if (opening_demo >= 131000.0 && opening_demo < 132000.0)
                     view = Matrix.CreateLookAt(new Vector3(165f, 25f, 25f), new Vector3(-64f, 10f, -160f), Vector3.Up);
-                else if ((double)opening_demo >= 133000.0 && (double)opening_demo < 134000.0)
+                else if (opening_demo >= 133000.0 && opening_demo < 134000.0)
                     view = Matrix.CreateLookAt(new Vector3(120f, 35f, -30f), new Vector3(135f, 25f, 0.0f), Vector3.Up);
-                else if ((double)opening_demo >= 135000.0 && (double)opening_demo < 136000.0)
+                else if (opening_demo >= 135000.0 && opening_demo < 136000.0)
                     view = Matrix.CreateLookAt(new Vector3(165f, 25f, 25f), new Vector3(-64f, 10f, -160f), Vector3.Up);
-                else if ((double)opening_demo >= 138000.0 && (double)opening_demo < 139000.0)
+                else if (opening_demo >= 138000.0 && opening_demo < 139000.0)
                     view = Matrix.CreateLookAt(new Vector3(120f, 35f, -30f), new Vector3(135f, 25f, 0.0f), Vector3.Up);
-                else if ((double)opening_demo >= 140000.0 && (double)opening_demo < 140700.0)
+                else if (opening_demo >= 140000.0 && opening_demo < 140700.0)
                 {
-                    if ((double)opening_demo >= 140000.0 && ivtfg[2] == 10)
+                    if (opening_demo >= 140000.0 && ivtfg[2] == 10)
                     {
                         ivtfg[2] = 12;
                         se_pzl_a_outup.Play(option_vol * 0.1f, 0.0f, 0.0f);
@@ -1430,13 +1430,13 @@ namespace ShadowMapping
                     view = Matrix.CreateLookAt(new Vector3(165f, 25f + (opening_demo * 0.05f - 7000.0f), 25f), new Vector3(
                         -64f, 10f + (opening_demo * 0.2f - 28000.0f), -160f), Vector3.Up);
                 }
-                else if ((double)opening_demo >= 140700.0 && (double)opening_demo < 144500.0)
+                else if (opening_demo >= 140700.0 && opening_demo < 144500.0)
                 {
                     if (teki_animationPlayer[0].CurrentClip != teki_clip[0])
                         teki_animationPlayer[0].StartClip(teki_clip[0]);
-                    if ((double)opening_demo < 142700.0)
+                    if (opening_demo < 142700.0)
                         view = Matrix.CreateLookAt(new Vector3(165f, 60f, 25f), new Vector3(-64f, 150f, -160f), Vector3.Up);
-                    else if ((double)opening_demo < 144000.0)
+                    else if (opening_demo < 144000.0)
                         view = Matrix.CreateLookAt(new Vector3(130f, 35f, 100f), new Vector3(100f + (
                             opening_demo * 0.07f - 9989.0f), 20f, 20f), Vector3.Up);
                     else
@@ -1447,9 +1447,9 @@ namespace ShadowMapping
                 }
                 // These two tests sit outside the chain, so they run for any time past their
                 // thresholds.
-                if ((double)opening_demo >= 144500.0 && (double)opening_demo < 149000.0)
+                if (opening_demo >= 144500.0 && opening_demo < 149000.0)
                 {
-                    if ((double)opening_demo >= 147500.0 && ivtfg[2] == 12)
+                    if (opening_demo >= 147500.0 && ivtfg[2] == 12)
                     {
                         ivtfg[2] = 14;
                         se_exit3.Play(option_vol * 0.1f, 0.0f, 0.0f);
@@ -1459,7 +1459,7 @@ namespace ShadowMapping
                 // The opening holds at 149000 until ivtfg[1] reaches 41, which happens when the
                 // last message is cleared. Setting opening_demo to 0 then returns control, since
                 // the input checks require opening_demo to be 0.
-                if ((double)opening_demo >= 149000.0)
+                if (opening_demo >= 149000.0)
                 {
                     if (ivtfg[2] == 14)
                     {
@@ -1500,7 +1500,7 @@ namespace ShadowMapping
                     ivtfg[1] = 2;
                 }
                 // The clock holds at 35999 until main_msg empties, then jumps to 37000.
-                if (ivtfg[1] == 2 && (double)opening_demo >= 36000.0)
+                if (ivtfg[1] == 2 && opening_demo >= 36000.0)
                     opening_demo = 35999f;
                 if (ivtfg[1] == 2 && main_msg == "")
                 {
@@ -1524,11 +1524,11 @@ namespace ShadowMapping
                     ivtfg[1] = 5;
                 }
                 // After 45000, clip18 gives way to clip17.
-                if ((double)opening_demo >= 45000.0 && animationPlayer.CurrentClip == clip18)
+                if (opening_demo >= 45000.0 && animationPlayer.CurrentClip == clip18)
                     animationPlayer.StartClip(clip17);
                 // ≤ 5 covers steps 3, 4 and 5, so the clock cannot pass 46000 before the second
                 // message has been shown and cleared.
-                if (ivtfg[1] <= 5 && (double)opening_demo >= 46000.0)
+                if (ivtfg[1] <= 5 && opening_demo >= 46000.0)
                     opening_demo = 45999f;
                 if (ivtfg[1] == 5 && main_msg == "")
                 {
@@ -1553,14 +1553,14 @@ namespace ShadowMapping
                     man_msg = false;
                     ivtfg[1] = 8;
                 }
-                if (ivtfg[1] <= 8 && (double)opening_demo >= 53000.0)
+                if (ivtfg[1] <= 8 && opening_demo >= 53000.0)
                     opening_demo = 52999f;
                 if (ivtfg[1] == 8 && main_msg == "")
                 {
                     ivtfg[1] = 9;
                     opening_demo = 54000f;
                 }
-                if ((double)opening_demo > 101700.0 && ivtfg[1] == 11)
+                if (opening_demo > 101700.0 && ivtfg[1] == 11)
                 {
                     ivtfg[1] = 12;
                     if (option_language == 1)
@@ -1576,14 +1576,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 12 && (double)opening_demo >= 102000.0)
+                if (ivtfg[1] == 12 && opening_demo >= 102000.0)
                     opening_demo = 101999f;
                 if (ivtfg[1] == 12 && main_msg == "")
                 {
                     ivtfg[1] = 13;
                     opening_demo = 103000f;
                 }
-                if ((double)opening_demo > 103500.0 && ivtfg[1] == 13)
+                if (opening_demo > 103500.0 && ivtfg[1] == 13)
                 {
                     ivtfg[1] = 14;
                     if (option_language == 1)
@@ -1599,14 +1599,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 14 && (double)opening_demo >= 104000.0)
+                if (ivtfg[1] == 14 && opening_demo >= 104000.0)
                     opening_demo = 103999f;
                 if (ivtfg[1] == 14 && main_msg == "")
                 {
                     ivtfg[1] = 15;
                     opening_demo = 105000f;
                 }
-                if ((double)opening_demo > 105000.0 && ivtfg[1] == 15)
+                if (opening_demo > 105000.0 && ivtfg[1] == 15)
                 {
                     ivtfg[1] = 16;
                     if (option_language == 1)
@@ -1622,14 +1622,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 16 && (double)opening_demo >= 106000.0)
+                if (ivtfg[1] == 16 && opening_demo >= 106000.0)
                     opening_demo = 105999f;
                 if (ivtfg[1] == 16 && main_msg == "")
                 {
                     ivtfg[1] = 17;
                     opening_demo = 107000f;
                 }
-                if ((double)opening_demo > 107200.0 && ivtfg[1] == 17)
+                if (opening_demo > 107200.0 && ivtfg[1] == 17)
                 {
                     ivtfg[1] = 18;
                     if (option_language == 1)
@@ -1645,14 +1645,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 18 && (double)opening_demo >= 113000.0)
+                if (ivtfg[1] == 18 && opening_demo >= 113000.0)
                     opening_demo = 112999f;
                 if (ivtfg[1] == 18 && main_msg == "")
                 {
                     ivtfg[1] = 19;
                     opening_demo = 114000f;
                 }
-                if ((double)opening_demo > 114000.0 && ivtfg[1] == 19)
+                if (opening_demo > 114000.0 && ivtfg[1] == 19)
                 {
                     ivtfg[1] = 20;
                     if (option_language == 1)
@@ -1668,14 +1668,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = false;
                 }
-                if (ivtfg[1] == 20 && (double)opening_demo >= 115000.0)
+                if (ivtfg[1] == 20 && opening_demo >= 115000.0)
                     opening_demo = 114999f;
                 if (ivtfg[1] == 20 && main_msg == "")
                 {
                     ivtfg[1] = 21;
                     opening_demo = 116000f;
                 }
-                if ((double)opening_demo > 120000.0 && ivtfg[1] == 21)
+                if (opening_demo > 120000.0 && ivtfg[1] == 21)
                 {
                     ivtfg[1] = 22;
                     if (option_language == 1)
@@ -1691,14 +1691,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = false;
                 }
-                if (ivtfg[1] == 22 && (double)opening_demo >= 121000.0)
+                if (ivtfg[1] == 22 && opening_demo >= 121000.0)
                     opening_demo = 120999f;
                 if (ivtfg[1] == 22 && main_msg == "")
                 {
                     ivtfg[1] = 23;
                     opening_demo = 122000f;
                 }
-                if ((double)opening_demo > 122500.0 && ivtfg[1] == 23)
+                if (opening_demo > 122500.0 && ivtfg[1] == 23)
                 {
                     ivtfg[1] = 24;
                     if (option_language == 1)
@@ -1714,14 +1714,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 24 && (double)opening_demo >= 123000.0)
+                if (ivtfg[1] == 24 && opening_demo >= 123000.0)
                     opening_demo = 122999f;
                 if (ivtfg[1] == 24 && main_msg == "")
                 {
                     ivtfg[1] = 25;
                     opening_demo = 124000f;
                 }
-                if ((double)opening_demo > 124500.0 && ivtfg[1] == 25)
+                if (opening_demo > 124500.0 && ivtfg[1] == 25)
                 {
                     ivtfg[1] = 26;
                     if (option_language == 1)
@@ -1737,14 +1737,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 26 && (double)opening_demo >= 125000.0)
+                if (ivtfg[1] == 26 && opening_demo >= 125000.0)
                     opening_demo = 124999f;
                 if (ivtfg[1] == 26 && main_msg == "")
                 {
                     ivtfg[1] = 27;
                     opening_demo = 126000f;
                 }
-                if ((double)opening_demo > 129500.0 && ivtfg[1] == 27)
+                if (opening_demo > 129500.0 && ivtfg[1] == 27)
                 {
                     ivtfg[1] = 28;
                     if (option_language == 1)
@@ -1760,14 +1760,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 28 && (double)opening_demo >= 130000.0)
+                if (ivtfg[1] == 28 && opening_demo >= 130000.0)
                     opening_demo = 129999f;
                 if (ivtfg[1] == 28 && main_msg == "")
                 {
                     ivtfg[1] = 29;
                     opening_demo = 131000f;
                 }
-                if ((double)opening_demo > 131500.0 && ivtfg[1] == 29)
+                if (opening_demo > 131500.0 && ivtfg[1] == 29)
                 {
                     ivtfg[1] = 30;
                     if (option_language == 1)
@@ -1783,14 +1783,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 30 && (double)opening_demo >= 132000.0)
+                if (ivtfg[1] == 30 && opening_demo >= 132000.0)
                     opening_demo = 131999f;
                 if (ivtfg[1] == 30 && main_msg == "")
                 {
                     ivtfg[1] = 31;
                     opening_demo = 133000f;
                 }
-                if ((double)opening_demo > 133500.0 && ivtfg[1] == 31)
+                if (opening_demo > 133500.0 && ivtfg[1] == 31)
                 {
                     ivtfg[1] = 32;
                     if (option_language == 1)
@@ -1806,14 +1806,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = false;
                 }
-                if (ivtfg[1] == 32 && (double)opening_demo >= 134000.0)
+                if (ivtfg[1] == 32 && opening_demo >= 134000.0)
                     opening_demo = 133999f;
                 if (ivtfg[1] == 32 && main_msg == "")
                 {
                     ivtfg[1] = 33;
                     opening_demo = 135000f;
                 }
-                if ((double)opening_demo > 135500.0 && ivtfg[1] == 33)
+                if (opening_demo > 135500.0 && ivtfg[1] == 33)
                 {
                     ivtfg[1] = 34;
                     if (option_language == 1)
@@ -1829,14 +1829,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 34 && (double)opening_demo >= 136000.0)
+                if (ivtfg[1] == 34 && opening_demo >= 136000.0)
                     opening_demo = 135999f;
                 if (ivtfg[1] == 34 && main_msg == "")
                 {
                     ivtfg[1] = 35;
                     opening_demo = 136000f;
                 }
-                if ((double)opening_demo > 136500.0 && ivtfg[1] == 35)
+                if (opening_demo > 136500.0 && ivtfg[1] == 35)
                 {
                     ivtfg[1] = 36;
                     if (option_language == 1)
@@ -1852,14 +1852,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = true;
                 }
-                if (ivtfg[1] == 36 && (double)opening_demo >= 137000.0)
+                if (ivtfg[1] == 36 && opening_demo >= 137000.0)
                     opening_demo = 136999f;
                 if (ivtfg[1] == 36 && main_msg == "")
                 {
                     ivtfg[1] = 37;
                     opening_demo = 138000f;
                 }
-                if ((double)opening_demo > 138500.0 && ivtfg[1] == 37)
+                if (opening_demo > 138500.0 && ivtfg[1] == 37)
                 {
                     ivtfg[1] = 38;
                     if (option_language == 1)
@@ -1875,14 +1875,14 @@ namespace ShadowMapping
                     main_msg_time = 0.0001f;
                     man_msg = false;
                 }
-                if (ivtfg[1] == 38 && (double)opening_demo >= 139000.0)
+                if (ivtfg[1] == 38 && opening_demo >= 139000.0)
                     opening_demo = 138999f;
                 if (ivtfg[1] == 38 && main_msg == "")
                 {
                     ivtfg[1] = 39;
                     opening_demo = 140000f;
                 }
-                if ((double)opening_demo > 142500.0 && ivtfg[1] == 39)
+                if (opening_demo > 142500.0 && ivtfg[1] == 39)
                 {
                     ivtfg[1] = 40;
                     if (option_language == 1)
@@ -1916,12 +1916,12 @@ namespace ShadowMapping
                     view = Matrix.CreateLookAt(tsukamareta_teki_pos + cameraForward * -60f * -((50f - camera_dis_time) / 50f) +
                         new Vector3(0.0f, 90f, 0.0f), new Vector3(0.0f, 40f, 0.0f) + model_pos, Vector3.Up);
             }
-            else if ((double)camera_dis_time >= 50.0 && camera_dis_ls == 2 && (double)fadein == 0.0)
+            else if (camera_dis_time >= 50.0 && camera_dis_ls == 2 && fadein == 0.0)
                 view = Matrix.CreateLookAt(model_pos + cameraForward * 10f + new Vector3(0.0f, 50f, 0.0f), new Vector3(0.0f, 50f, 0.0f) + model_pos + cameraForward * 11f, Vector3.Up);
-            else if ((double)fadein > 0.0 && (double)fadein <= 900.0)
+            else if (fadein > 0.0 && fadein <= 900.0)
                 view = Matrix.CreateLookAt(eyePos + cameraRight * -20f + new Vector3(0.0f, 50f, 0.0f), (cameraRight * -20f +
                     new Vector3(0.0f, 50f, 0.0f)) + model_pos, Vector3.Up);
-            else if (sub_screen == 1 && (double)fadein > 900.0)
+            else if (sub_screen == 1 && fadein > 900.0)
             {
                 // This eye is fixed 35 along +Z from the model and ignores cameraForward.
                 eyePos = model_pos + new Vector3(0.0f, 0.0f, 1f) * 35f;
@@ -1936,14 +1936,14 @@ namespace ShadowMapping
             // projection_sub is chosen in the same states as in the view-based case.
             if (handylight_on)
             {
-                if (tsukamareta || sub_screen > 0 || ((double)gameover_time > 0.0 || bed_ivt))
+                if (tsukamareta || sub_screen > 0 || (gameover_time > 0.0 || bed_ivt))
                     cameraFrustum.Matrix = Matrix.CreateLookAt(model_pos + cameraForward * -10f + cameraRight * -20f + new Vector3(0.0f, 40f, 0.0f),
                         model_pos + cameraForward * 50f + cameraRight * -20f + new Vector3(0.0f, 40f, 0.0f), Vector3.Up) * projection_sub;
                 else
                     cameraFrustum.Matrix = Matrix.CreateLookAt(model_pos + cameraForward * -10f + cameraRight * -20f + new Vector3(0.0f, 40f, 0.0f),
                         model_pos + cameraForward * 50f + cameraRight * -20f + new Vector3(0.0f, 40f, 0.0f), Vector3.Up) * projection;
             }
-            else if (tsukamareta || sub_screen > 0 || ((double)gameover_time > 0.0 || bed_ivt))
+            else if (tsukamareta || sub_screen > 0 || (gameover_time > 0.0 || bed_ivt))
                 cameraFrustum.Matrix = view * projection_sub;
             else
                 cameraFrustum.Matrix = view * projection;
@@ -1952,15 +1952,15 @@ namespace ShadowMapping
             shitai_fg = 99;
             // Corpse timers and reach update only while highspeed is 0. They are not gated by
             // paused or ALL_STOP.
-            if ((double)highspeed == 0.0) {
+            if (highspeed == 0.0) {
                 for (int index = 0; index < teki_show.Length; ++index)
                 {
-                    if ((double)teki_shitai_time[index] > 0.0)
+                    if (teki_shitai_time[index] > 0.0)
                     {
                         float distance = Vector3.Distance(model_pos, teki_pos[index]);
                         // Reach is 30 units, measured in 3D. teki_no 12 on stages 25–27 gets 90.
-                        if (stage == 25 && (double)distance < 90.0 && teki_no[index] == 12 || stage == 26 && (double)distance < 90.0 && teki_no[index] == 12 ||
-                            stage == 27 && (double)distance < 90.0 && teki_no[index] == 12 || (double)distance < 30.0)
+                        if (stage == 25 && distance < 90.0 && teki_no[index] == 12 || stage == 26 && distance < 90.0 && teki_no[index] == 12 ||
+                            stage == 27 && distance < 90.0 && teki_no[index] == 12 || distance < 30.0)
                         {
                             if (teki_shitai_item[index] != 99 || teki_shitai_gold[index] > 0)
                                 shitai_fg = index;
@@ -1970,7 +1970,7 @@ namespace ShadowMapping
                         if (teki_shitai_item[index] == 99 && teki_shitai_gold[index] == 0)
                         {
                             teki_shitai_time[index] += elapsedMilliseconds;
-                            if ((double)teki_shitai_time[index] > 20500.0)
+                            if (teki_shitai_time[index] > 20500.0)
                             {
                                 teki_shitai_time[index] = 0.0f;
                                 teki_show[index] = false;
@@ -1979,7 +1979,7 @@ namespace ShadowMapping
                             // At 10000 ms the timer jumps to 20000, so this step fires once. 500
                             // ms later the enemy is removed, so an empty corpse lasts about 10.5
                             // s.
-                            if ((double)teki_shitai_time[index] >= 10000.0 && (double)teki_shitai_time[index] < 20000.0)
+                            if (teki_shitai_time[index] >= 10000.0 && teki_shitai_time[index] < 20000.0)
                             {
                                 teki_shitai_time[index] = 20000f;
                                 int smokeCount = 0;

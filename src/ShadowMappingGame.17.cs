@@ -564,7 +564,7 @@ namespace ShadowMapping
                         ItemSPAbilities();
 
                         //モデル座標変更　ここに書くとロードに成功した時のみ設定変更
-                        model_pos = new Vector3((float)(load_mdx * 0.1f), (float)(load_mdy * 0.1f), (float)(load_mdz * 0.1f));
+                        model_pos = new Vector3(load_mdx * 0.1f, load_mdy * 0.1f, load_mdz * 0.1f);
 
 
                         stream.Close();

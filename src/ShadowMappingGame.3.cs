@@ -152,7 +152,7 @@ namespace ShadowMapping
 
             if (!paused && main_screen && keyctrl && mousepointer_warning != 0 && sub_screen == 0 && ALL_STOP == 0 && ivt_time == 0)
             {
-                mousepointer_warning += (float)k;
+                mousepointer_warning += k;
                 if (mousepointer_warning > 6000)
                 {
                     mousepointer_warning = 0;
@@ -166,11 +166,11 @@ namespace ShadowMapping
             {
                 if (dash)
                 {
-                    ashioto += (float)k * 1.5f;
+                    ashioto += k * 1.5f;
                 }
                 else
                 {
-                    ashioto += (float)k;
+                    ashioto += k;
                 }
                 if (ashioto > 500)
                 {
@@ -191,11 +191,11 @@ namespace ShadowMapping
             // 130 gives 6 per tick, capped at hpmax.
             if (!paused && main_screen && ijo != 1 && ijo != 3 && hp > 0 && dmgtime == 0 && sub_screen == 0 && opening_demo == 0 && main_msg_time == 0 && ivt_time == 0 && ALL_STOP == 0 && hp < hpmax && !tsukamareta)
             {
-                hp_kaifuku += (float)k;
+                hp_kaifuku += k;
                 if (hp_kaifuku > 3000)
                 {
                     hp_kaifuku = 0;
-                    hp += (int)((float)hpmax * 0.05f);
+                    hp += (int)(hpmax * 0.05f);
                     if (hp > hpmax)
                     {
                         hp = hpmax;
@@ -205,7 +205,7 @@ namespace ShadowMapping
 
             if (!paused && map_exit_time > 0 && map_exit_show && sub_screen == 0 && main_screen && main_msg_time == 0 && ALL_STOP == 0)
             {
-                map_exit_time += (float)k;
+                map_exit_time += k;
                 // Saturating at 99999 keeps map_exit_time nonzero and bounded while the exit
                 // display stays up.
                 if (map_exit_time > 99999)
@@ -215,7 +215,7 @@ namespace ShadowMapping
             }
             if (!paused && openeyes_time > 0 && sub_screen == 0 && main_screen && main_msg_time == 0 && ALL_STOP == 0)
             {
-                openeyes_time += (float)k;
+                openeyes_time += k;
                 if (openeyes_time > 300)
                 {
                     openeyes_time = 0;
@@ -227,7 +227,7 @@ namespace ShadowMapping
                 // 0.001f rather than 0 and only runs again once set above that.
                 if (countershot_time > 0.001f)
                 {
-                    countershot_time += (float)k;
+                    countershot_time += k;
                     if (countershot_time > 700)
                     {
                         countershot_time = 0.001f;
@@ -301,7 +301,7 @@ namespace ShadowMapping
                     g_sagyo +=k;
                     // The view turns at 0.000025 per ms until cameraForward.Z lies between -1 and
                     // -0.94, which stops the turn facing roughly down -Z.
-                    turn += (float)k * 0.000025f;//視点あわせ──────────────────────
+                    turn += k * 0.000025f;//視点あわせ──────────────────────
                     if (cameraForward.Z > -1 && cameraForward.Z < -0.94f)
                     {
                         turn = 0;
@@ -494,7 +494,7 @@ namespace ShadowMapping
 
                     // The projection is rebuilt for a fixed 1280 by 720 aspect, with near 1 and
                     // far 1000.
-                    float aspectRatio = (float)1280 / (float)720;
+                    float aspectRatio = 1280f / 720f;
                     projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1f, 1000f);
 
                     teki_model[0] = Content.Load<Model>("mons_g");
@@ -545,7 +545,7 @@ namespace ShadowMapping
                 }
                 else
                 {
-                    saving_time += (float)k;
+                    saving_time += k;
                 }
             }
 
@@ -618,13 +618,13 @@ namespace ShadowMapping
                 }
                 else
                 {
-                    loading_time += (float)k;
+                    loading_time += k;
                 }
             }
 
             if (se_kabe_time > 0)
             {
-                se_kabe_time += (float)k;
+                se_kabe_time += k;
                 if (se_kabe_time > 400)
                 {
                     se_kabe_time = 0;
@@ -634,7 +634,7 @@ namespace ShadowMapping
           //光の輪
             if (Ki_X_time > 0)
             {
-                Ki_X_time += (float)k;
+                Ki_X_time += k;
                 for (int i = 0; i < 10; i++)
                 {
                     int x = random.Next(30);
@@ -656,7 +656,7 @@ namespace ShadowMapping
             // 400 ms after being armed, the aim clip resumes, but only if still aiming.
             if (return_AIM_anim > 0f)
             {
-                return_AIM_anim += (float)k;
+                return_AIM_anim += k;
                 if (return_AIM_anim > 400)
                 {
                     return_AIM_anim = 0;
@@ -699,7 +699,7 @@ namespace ShadowMapping
             }
             if (title_screen > 0)
             {
-                titleBacktime += (float)k;
+                titleBacktime += k;
                 if (titleBacktime > 900)
                 {
                     titleBacktime = 0;
@@ -718,7 +718,7 @@ namespace ShadowMapping
                     {
                         if (teki_nowmoving[i] != 0 && sub_screen == 0)
                         {
-                            teki_nowmoving[i] += (float)k;
+                            teki_nowmoving[i] += k;
                             if (teki_nowmoving[i] > 2000)
                             {
                                 teki_nowmoving[i] = 0;
@@ -761,7 +761,7 @@ namespace ShadowMapping
                             {
                                 model_Y_rot = teki_Y_rot[i] + 3.141592f;
                             }
-                            teki_tsukamu_time[i] += (float)k;
+                            teki_tsukamu_time[i] += k;
                             // Wrapping to 0.002f keeps the timer nonzero, so the grab continues,
                             // and unequal to 0.001f, so the first-frame snap does not repeat.
                             if (teki_tsukamu_time[i] > 999999)
@@ -800,7 +800,7 @@ namespace ShadowMapping
             if (ALL_STOP == 0)
             {
                 // A full turn, 2π, takes about 628 ms; hanyo360 below takes about 3142 ms.
-                hanyou_rot += (float)k * 0.01f;
+                hanyou_rot += k * 0.01f;
                 if (hanyou_rot >= 6.283184f)
                 {
                     hanyou_rot -= 6.283184f;
@@ -813,7 +813,7 @@ namespace ShadowMapping
                 // takes about 333 ms.
                 if (!hanyou_zeroone_onezero)
                 {
-                    hanyou_zoroone -= (float)k * 0.001f;
+                    hanyou_zoroone -= k * 0.001f;
                     if (hanyou_zoroone <= 0)
                     {
                         hanyou_zoroone = 0;
@@ -823,7 +823,7 @@ namespace ShadowMapping
                 }
                 else
                 {
-                    hanyou_zoroone += (float)k * 0.001f;
+                    hanyou_zoroone += k * 0.001f;
                     if (hanyou_zoroone >= 1)
                     {
                         hanyou_zoroone = 1;
@@ -836,7 +836,7 @@ namespace ShadowMapping
             {
                 if (!hanyou_zeroone_onezero_hi)
                 {
-                    hanyou_zoroone_hi -= (float)k * 0.003f;
+                    hanyou_zoroone_hi -= k * 0.003f;
                     if (hanyou_zoroone_hi <= 0)
                     {
                         hanyou_zoroone_hi = 0;
@@ -846,7 +846,7 @@ namespace ShadowMapping
                 }
                 else
                 {
-                    hanyou_zoroone_hi += (float)k * 0.003f;
+                    hanyou_zoroone_hi += k * 0.003f;
                     if (hanyou_zoroone_hi >= 1)
                     {
                         hanyou_zoroone_hi = 1;
@@ -862,7 +862,7 @@ namespace ShadowMapping
             // stopanim_ptn returns to 0.
             if (hp > 0 && !AIM_kirikae && !AIM_mode && ijo == 0 && ijo2 == 0 && stopanim_time != 0 && ALL_STOP == 0 && opening_demo == 0 && !tsukamareta && highspeed == 0)
             {
-                stopanim_time += (float)k;//ずっとジッとしてると別の種類の構えになる
+                stopanim_time += k;//ずっとジッとしてると別の種類の構えになる
                 if (stopanim_time > 2000)
                 {
                     stopanim_time = 0.001f;
@@ -947,7 +947,7 @@ namespace ShadowMapping
             if (syototsu_shita && syototsu_shita_time > 0)
             {
 
-                syototsu_shita_time += (float)k;
+                syototsu_shita_time += k;
                 // The wall-bump sound plays 40 ms after contact and is throttled by se_kabe_time
                 // to once per 400 ms.
                 if (syototsu_shita_time > 40)
@@ -998,7 +998,7 @@ namespace ShadowMapping
             if (main_screen && fadein == 0 && ALL_STOP == 0 && opening_demo == 0)
             {
                 //煙パーティクル前面だけ出るようにする（enableZone
-                fog_smooke += (float)k;
+                fog_smooke += k;
                 // Every 2000 ms, three smoke puffs are placed 20 units ahead of the camera
                 // direction.
                 if (fog_smooke > 2000)
@@ -1034,7 +1034,7 @@ namespace ShadowMapping
                 {
                     if (bossshot_effect_time[i] > 0)
                     {
-                        bossshot_effect_time[i] += (float)k;
+                        bossshot_effect_time[i] += k;
 
                         if (bossshot_effect_time[i] < 400)
                         {
@@ -1043,8 +1043,8 @@ namespace ShadowMapping
                         }
                         // Each boss shot effect emits particles for its first 400 ms and lives
                         // 1200 ms; by then its scale has grown to about 8.4.
-                        boss_effect_rot[i] += (float)k * 0.3f;
-                        boss_effect_scale[i] += (float)k * 0.007f;
+                        boss_effect_rot[i] += k * 0.3f;
+                        boss_effect_scale[i] += k * 0.007f;
                         if (bossshot_effect_time[i] > 1200)
                         {
                             bossshot_effect_time[i] = 0;
@@ -1067,7 +1067,7 @@ namespace ShadowMapping
                     // ms. The values 999999 and 1999999 are never advanced.
                     if (stage != i && noencount[i] > 0 && noencount[i] != 999999 && noencount[i] != 1999999)
                     {
-                        noencount[i] += (float)k;
+                        noencount[i] += k;
                         if (noencount[i] > 60000)
                         {
                             noencount[i] = 0;
@@ -1117,7 +1117,7 @@ namespace ShadowMapping
                     }
                     if (pzl_A_time[i] > 0 && pzl_A_time[i] != 9999)
                     {
-                        pzl_A_time[i] += (float)k;
+                        pzl_A_time[i] += k;
                         if (pzl_A_time[i] > 5000)
                         {
                             se_pzl_a_outup.Play(option_vol * 0.1f, 0.0f, 0.0f);
@@ -1140,7 +1140,7 @@ namespace ShadowMapping
             {
                 if (ring_effect_time[i] > 0)
                 {
-                    ring_effect_time[i] += (float)k;
+                    ring_effect_time[i] += k;
                     if (ring_effect_time[i] > 1000)
                     {
                         ring_effect_time[i] = 0f;
@@ -1152,7 +1152,7 @@ namespace ShadowMapping
             {
                 if (shootsmokeparticlesconc_time[i] != 0)
                 {
-                    shootsmokeparticlesconc_time[i] += (float)k;
+                    shootsmokeparticlesconc_time[i] += k;
 
                     if (shootsmokeparticlesconc_time[i] > 3000)
                     {
@@ -1232,7 +1232,7 @@ namespace ShadowMapping
             {
                 if (lightcylinder_time[i] != 0)
                 {
-                    lightcylinder_time[i] += (float)k;
+                    lightcylinder_time[i] += k;
                     if (lightcylinder_time[i] > 1000)
                     {
                         lightcylinder_time[i] = 0;
@@ -1241,7 +1241,7 @@ namespace ShadowMapping
             }
             if (pzl_b_lightcylinder_time != 0)
             {
-                pzl_b_lightcylinder_time += (float)k;
+                pzl_b_lightcylinder_time += k;
                 if (pzl_b_lightcylinder_time > 1000)
                 {
                     pzl_b_lightcylinder_time = 0;
@@ -1255,7 +1255,7 @@ namespace ShadowMapping
                 {
                     if (pzl_B_time > 0)
                     {
-                        pzl_B_time += (float)k;
+                        pzl_B_time += k;
                         shootsmokeParticles.AddParticle(model_pos + new Vector3(-15, 5, -15) + RandomPoint(30, 20, 30), new Vector3(-1f, 1f, -1f) + RandomPoint(4, 3, 4) * pzl_B_time * 0.002f);
                         shootsmokeParticles.AddParticle(model_pos + new Vector3(-15, 5, -15) + RandomPoint(30, 20, 30), new Vector3(-1f, 1f, -1f) + RandomPoint(4, 3, 4) * pzl_B_time * 0.001f);
                         shootsmokeParticles.AddParticle(model_pos + new Vector3(-15, 5, -15) + RandomPoint(30, 20, 30), new Vector3(-1f, 1f, -1f) + RandomPoint(4, 3, 4) * pzl_B_time * 0.003f);
@@ -1485,7 +1485,7 @@ namespace ShadowMapping
                                 pzl_D_return[i] = false;
                             }
                         }
-                        pzl_D_time[i] += (float)k;
+                        pzl_D_time[i] += k;
                         if (pzl_D_time[i] >= 1000)
                         {
                             pzl_D_time[i] = 0;
@@ -1499,7 +1499,7 @@ namespace ShadowMapping
             {
                 if (teki_taoreru_time[i] > 0)
                 {
-                    teki_taoreru_time[i] += (float)k;
+                    teki_taoreru_time[i] += k;
                     bool owari;
                     if (teki_no[i] != 7)
                     {
@@ -1619,7 +1619,7 @@ namespace ShadowMapping
                 //damage
                 if (teki_damage[i] > 0 && teki_life[i] > 0)
                 {
-                    teki_damage[i] += (float)k;
+                    teki_damage[i] += k;
                     bool owari;
                     if (teki_no[i] != 7)
                     {
@@ -1706,7 +1706,7 @@ namespace ShadowMapping
             // Zooming moves at 0.1 per ms within 0..50, so a full sweep takes 500 ms.
             if (camera_dis_ls == 1)
             {
-                camera_dis_time -= (float)k * 0.1f;
+                camera_dis_time -= k * 0.1f;
                 if (camera_dis_time <= 0)
                 {
                     camera_dis_time = 0;
@@ -1714,7 +1714,7 @@ namespace ShadowMapping
             }
             if (camera_dis_ls == 2)
             {
-                camera_dis_time += (float)k * 0.1f;
+                camera_dis_time += k * 0.1f;
                 if (camera_dis_time >= 50)
                 {
                     camera_dis_time = 50;
@@ -1726,7 +1726,7 @@ namespace ShadowMapping
             if (main_screen && highspeed > 0 && !paused)
             {
                 // Highspeed drains 1 ki every 100 ms, so 30 ki last about 3 s.
-                highspeed += (float)k;
+                highspeed += k;
                 if (highspeed > 100)
                 {
                     highspeed = 0.001f;
@@ -1743,7 +1743,7 @@ namespace ShadowMapping
             // started, the dying sequence begins. Until then the standing clip is forced.
             if (main_screen && dmgtime != 0)
             {
-                dmgtime += (float)k;
+                dmgtime += k;
                 if (dmgtime > 1000)
                 {
                     dmgtime = 0;
@@ -1768,7 +1768,7 @@ namespace ShadowMapping
             }
             if (dame_msg_timer > 0)
             {
-                dame_msg_timer += (float)k;
+                dame_msg_timer += k;
                 if (dame_msg_timer >= 2000)
                 {
                     dame_msg_timer = 0;
@@ -1776,7 +1776,7 @@ namespace ShadowMapping
             }
             if (dame_msg_timer2 > 0)
             {
-                dame_msg_timer2 += (float)k;
+                dame_msg_timer2 += k;
                 if (dame_msg_timer2 >= 2000)
                 {
                     dame_msg_timer2 = 0;
@@ -1785,7 +1785,7 @@ namespace ShadowMapping
 
             if (se_dame_play_time > 0)
             {
-                se_dame_play_time += (float)k;
+                se_dame_play_time += k;
                 if (se_dame_play_time > 150)
                 {
                     se_dame_play_time = 0;
@@ -1794,7 +1794,7 @@ namespace ShadowMapping
 
             if (get_item_timer > 0)
             {
-                get_item_timer += (float)k;
+                get_item_timer += k;
                 if (get_item_timer >= 5000)
                 {
                     get_item_timer = 0;
@@ -1808,7 +1808,7 @@ namespace ShadowMapping
                 // and pin ki at 0.
                 if (ijo2 != 1 && ijo2 != 3 && kimax > ki)//キ
                 {
-                    ki_timer += (float)k;
+                    ki_timer += k;
                     if (ki_timer >= 5000)
                     {
                         ki_timer = 0;
@@ -1832,7 +1832,7 @@ namespace ShadowMapping
                 if (ijo2 == 2 || ijo2 == 3)//眠り
                 {
 
-                    sleep_time += (float)k;
+                    sleep_time += k;
                     if (sleep_time > 12000)
                     {
                         sleep_time = 0;
@@ -1851,7 +1851,7 @@ namespace ShadowMapping
 
             if (get_gold_timer > 0)
             {
-                get_gold_timer += (float)k;
+                get_gold_timer += k;
                 if (get_gold_timer >= 5000)
                 {
                     get_gold_timer = 0;
@@ -1861,7 +1861,7 @@ namespace ShadowMapping
             //睡眠開始文字
             if (ijo_start_timer > 0)
             {
-                ijo_start_timer += (float)k;
+                ijo_start_timer += k;
                 Viewport viewport = GraphicsDevice.Viewport;
                 ijo_start_pos = viewport.Project(model_pos + new Vector3(0, 30, 0), projection, view, Matrix.Identity);
                 if (ijo_start_timer >= 3000)
@@ -1879,7 +1879,7 @@ namespace ShadowMapping
                 {
                     ki_stock_show = true;
                 }
-                msg_usedkey_timer += (float)k;
+                msg_usedkey_timer += k;
                 if (msg_usedkey_timer >= 5000)
                 {
                     msg_usedkey_timer = 0;
@@ -1917,7 +1917,7 @@ namespace ShadowMapping
                 {
                     if (!ending_fg)
                     {
-                        doku_time += (float)k;
+                        doku_time += k;
                         if (doku_time > 3000)
                         {
                             doku_time = 0;
@@ -1949,7 +1949,7 @@ namespace ShadowMapping
                 }
                 if (ijo == 2 || ijo == 3)
                 {
-                    mahi_time += (float)k;
+                    mahi_time += k;
                     if (mahi_time > 12000)
                     {
                         mahi_time = 0;
@@ -1993,7 +1993,7 @@ namespace ShadowMapping
                     }
                 }
 
-                main_msg_time += (float)k;
+                main_msg_time += k;
                 // Text appears at 0.015 characters per ms, about one every 67 ms. The second line
                 // starts once the first is complete; for example, with a 10-character first line
                 // at 1000 ms, 15 characters are due, giving 10 and 5.
@@ -2048,26 +2048,26 @@ namespace ShadowMapping
             {
                 // The jump rises in slowing steps: 40 units in the first 80 ms, then 18, 21, 6 and
                 // 2, about 87 in all by 380 ms, after which falling is flagged.
-                jump_time += (float)k;
+                jump_time += k;
                 if (jump_time < 80)
                 {
-                    model_pos.Y += (float)k * 0.5f;
+                    model_pos.Y += k * 0.5f;
                 }
                 else if (jump_time < 140)
                 {
-                    model_pos.Y += (float)k * 0.3f;
+                    model_pos.Y += k * 0.3f;
                 }
                 else if (jump_time < 280)
                 {
-                    model_pos.Y += (float)k * 0.15f;
+                    model_pos.Y += k * 0.15f;
                 }
                 else if (jump_time < 340)
                 {
-                    model_pos.Y += (float)k * 0.1f;
+                    model_pos.Y += k * 0.1f;
                 }
                 else if (jump_time < 380)
                 {
-                    model_pos.Y += (float)k * 0.05f;
+                    model_pos.Y += k * 0.05f;
                 }
                 else
                 {
@@ -2080,7 +2080,7 @@ namespace ShadowMapping
                 // every frame.
                 if (encount_count > 0)
                 {
-                    encount_timer += (float)k;
+                    encount_timer += k;
                     if (encount_timer > 300)
                     {
                         UpdateTekiEncount(gameTime);
@@ -2162,7 +2162,7 @@ namespace ShadowMapping
             // A dead player loses ivt_time at once.
             if (!paused && main_screen && ivt_time != 0)
             {
-                ivt_time -= (float)k;
+                ivt_time -= k;
                 if (ivt_time <= 0 || hp <= 0)//死んだら当然ムテキ終わる
                 {
                     ivt_time = 0;
@@ -2302,7 +2302,7 @@ namespace ShadowMapping
                 }
                 else
                 {
-                    gamestart_time += (float)k;
+                    gamestart_time += k;
                 }
             }
 
@@ -2319,7 +2319,7 @@ namespace ShadowMapping
             // the clear transition with the normal player model.
             if (ivtfg[3] == 1)
             {
-                realtoNM += (float)k;
+                realtoNM += k;
                 if (realtoNM >= 2000)
                 {
                     realtoNM = 0;
@@ -2422,7 +2422,7 @@ namespace ShadowMapping
                 }
                 else
                 {
-                    clear_screen += (float)k;
+                    clear_screen += k;
                 }
             }
 
@@ -2434,11 +2434,11 @@ namespace ShadowMapping
             {
                 if (fadein_f)
                 {
-                    fadein += (float)k;
+                    fadein += k;
                 }
                 if (!fadein_f)
                 {
-                    fadein -= (float)k;
+                    fadein -= k;
                     if (fadein < 0)
                     {
                         fadein = 0;
@@ -2454,7 +2454,7 @@ namespace ShadowMapping
                     se_msd.Play(option_vol * 0.1f, 0.0f, 0.0f);
                     maker_logo_se = true;
                 }
-                maker_logo_life += (float)k;
+                maker_logo_life += k;
                 // The logo lasts 3000 ms with its sound at 300 ms. Reaching 0 also lets the
                 // storage selector open at the top of Update.
                 if (maker_logo_life > 3000)
@@ -2465,7 +2465,7 @@ namespace ShadowMapping
             }
 
             // onoff toggles every 800 ms and onoff_hi every 80 ms.
-            onoff_timer += (float)k;
+            onoff_timer += k;
             if (onoff_timer > 800)
             {
                 onoff_timer = 0;
@@ -2478,7 +2478,7 @@ namespace ShadowMapping
                     onoff = true;
                 }
             }
-            onoff_hi_timer += (float)k;
+            onoff_hi_timer += k;
             if (onoff_hi_timer > 80)
             {
                 onoff_hi_timer = 0;
@@ -2492,7 +2492,7 @@ namespace ShadowMapping
                 }
 
             }
-            hanyo360 += (float)k * 0.002f;
+            hanyo360 += k * 0.002f;
 
             if (hanyo360 >= 6.283184f)
             {
@@ -2510,7 +2510,7 @@ namespace ShadowMapping
             // Grows from any positive start to 30 at 0.08 per ms, 375 ms from 0.
             if (typeofinplant_time > 0 && typeofinplant_time < 30)
             {
-                typeofinplant_time += (float)k * 0.08f;
+                typeofinplant_time += k * 0.08f;
                 if (typeofinplant_time > 30)
                 {
                     typeofinplant_time = 30;
@@ -2518,7 +2518,7 @@ namespace ShadowMapping
             }
             if (wait != 0)
             {
-                wait += (float)k;
+                wait += k;
                 if (wait > 300)
                 {
                     wait = 0;

@@ -2633,7 +2633,7 @@ namespace ShadowMapping
             projection = Matrix.CreatePerspectiveFieldOfView(1.19f, usLvgRatio, 1f, cek_pers_ex);
             // The secondary projection uses pi/4, which is 45 degrees, with the same aspect, near
             // and far values as the main projection.
-            projection_sub = Matrix.CreatePerspectiveFieldOfView((((float)Math.PI) / 4f), usLvgRatio, 1f, cek_pers_ex);
+            projection_sub = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, usLvgRatio, 1f, cek_pers_ex);
 
             // 9999 on bed_near.X means this room has no bed, so map_bed_standpos and
             // map_bed_standrot are left untouched. Stage 1 sets them directly instead. Every other

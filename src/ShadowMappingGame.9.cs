@@ -204,7 +204,7 @@ namespace ShadowMapping
                         // effect and is only used when the sub projection is not in force.
                         Matrix sora_projection = Matrix.CreatePerspectiveFieldOfView(
                             1.19f,
-                            (float)800 / (float)450,
+                            800f / 450f,
                             1f, 6000f);
                         effect.Projection = sora_projection;
                     }
