@@ -10,7 +10,7 @@ namespace ShadowMapping
 {
     public partial class ShadowMappingGame : Microsoft.Xna.Framework.Game
     {
-        #region baea
+        #region DrawModel
 
 
 

@@ -335,52 +335,52 @@ namespace ShadowMapping
                 }
             }
 
-            // loth is only assigned inside the branch past 50500. Messages 2 and 3 are drawn only
+            // msgAlpha is only assigned inside the branch past 50500. Messages 2 and 3 are drawn only
             // past 55000 and 72000, so they always get a value set there.
-            float loth;
+            float msgAlpha;
             if (stage == 1 && opening_demo > 0f && opening_demo < 140500f)
             {
-                loth = 0f;
+                msgAlpha = 0f;
                 if (opening_demo > 50500f)
                 {
                     if (opening_demo < 51000f)
                     {
                         // This branch is only reached for opening_demo in (50500, 51000). There
-                        // loth ramps from 0.25 to 0.5, and the next branch then holds it at 0.7.
-                        loth = (opening_demo - 50000f) * 0.0005f;
+                        // msgAlpha ramps from 0.25 to 0.5, and the next branch then holds it at 0.7.
+                        msgAlpha = (opening_demo - 50000f) * 0.0005f;
                     }
                     else if (opening_demo >= 51000f && opening_demo < 69000f)
                     {
-                        loth = 0.7f;
+                        msgAlpha = 0.7f;
                     }
                     else if (opening_demo >= 69000f)
                     {
-                        loth = 0.75f;
+                        msgAlpha = 0.75f;
                     }
                     world = Matrix.CreateTranslation(new Vector3(0f, 0f, 0f));
-                    DrawFade(qsys_msg1, world, loth);
+                    DrawFade(qsys_msg1, world, msgAlpha);
 
                     // The hidden versions of messages 2 and 3 show until 55000 and 72000. After
                     // that the revealed versions below take their place.
                     if (opening_demo <= 55000f)
                     {
-                        DrawFade(qsys_msg2_hide, world, loth);
+                        DrawFade(qsys_msg2_hide, world, msgAlpha);
                     }
                     if (opening_demo <= 72000f)
                     {
-                        DrawFade(qsys_msg3_hide, world, loth);
+                        DrawFade(qsys_msg3_hide, world, msgAlpha);
                     }
                 }
 
                 if (opening_demo > 55000f)
                 {
                     world = Matrix.CreateTranslation(new Vector3(0f, 0f, 0f));
-                    DrawFade(qsys_msg2, world, loth);
+                    DrawFade(qsys_msg2, world, msgAlpha);
                 }
                 if (opening_demo > 72000f)
                 {
                     world = Matrix.CreateTranslation(new Vector3(0f, 0f, 0f));
-                    DrawFade(qsys_msg3, world, loth);
+                    DrawFade(qsys_msg3, world, msgAlpha);
                 }
             }
             if (stage == 1 && opening_demo >= 140500f)

@@ -15,10 +15,10 @@ namespace ShadowMapping
     public partial class ShadowMappingGame : Microsoft.Xna.Framework.Game
     {
         //初期化
-        private void HensuSyokika(int iiii)
+        private void HensuSyokika(int resetMode)
         {
             // Resets game state. Every call clears messages, grab, aim and jump state, effects,
-            // projectiles, enemies, explosions and smoke, and restarts clip4. Only iiii values 0
+            // projectiles, enemies, explosions and smoke, and restarts clip4. Only resetMode values 0
             // and 4 also reset the player, the inventory, the chests and the screen state.
             g_sagyo = 0.0f;
             g_sagyo2 = 0.0f;
@@ -51,9 +51,9 @@ namespace ShadowMapping
             // The full reset runs only for 0 and 4, and 4 differs from 0 only by leaving ending_fg
             // true. Any other value skips this whole block, so stage, stats, money, inventory,
             // screens and chest contents carry over unchanged.
-            if (iiii == 0 || iiii == 4)
+            if (resetMode == 0 || resetMode == 4)
             {
-                if (iiii == 4)
+                if (resetMode == 4)
                 {
                     ending_fg = true;
                 }
@@ -424,7 +424,7 @@ namespace ShadowMapping
                 get_gold = 0;
                 get_gold_timer = 0f;
             }
-            // From here on, the resets run for every value of iiii.
+            // From here on, the resets run for every value of resetMode.
             for (int dd = 0; dd < bossshot_effect_time.Length; dd++)
             {
                 bossshot_effect_time[dd] = 0.0f;

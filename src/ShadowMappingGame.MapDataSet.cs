@@ -20,15 +20,15 @@ namespace ShadowMapping
         {
             // Far plane distance for the projection. It stays 1000 when no stage block matches.
             // Stages 2 (1600), 10 and 24 (1500), and 25 to 27 (1800) draw farther.
-            float cek_pers_ex = 1000.0f;
+            float farPlane = 1000.0f;
             float mzd_y = 0.0f;
             // A fixed 16:9 aspect, 1280/720 ≈ 1.7778, used for both projections whatever the
             // actual back buffer size.
-            float usLvgRatio = 1280f/720f;
+            float aspectRatio = 1280f/720f;
 
             if (stage == 1)
             {
-                cek_pers_ex = 1000.0f;
+                farPlane = 1000.0f;
                 // ContentManager caches by asset name, so loading the same name again in another
                 // stage returns the same instance. Setting a field to null only drops this
                 // reference; the asset stays loaded until the ContentManager unloads it.
@@ -192,7 +192,7 @@ namespace ShadowMapping
             }
             if (stage == 2)
             {
-                cek_pers_ex = 1600.0f;
+                farPlane = 1600.0f;
                 gridModel = Content.Load<Model>("noshadow2");
                 shadowonly = null;
                 boxModel = Content.Load<Model>("box2");
@@ -276,7 +276,7 @@ namespace ShadowMapping
             }
             if (stage == 3)
             {
-                cek_pers_ex = 1000.0f;
+                farPlane = 1000.0f;
                 gridModel = Content.Load<Model>("noshadow3");
                 shadowonly = null;
                 boxModel = Content.Load<Model>("box3");
@@ -359,7 +359,7 @@ namespace ShadowMapping
             }
             if (stage == 4)
             {
-                cek_pers_ex = 1000.0f;
+                farPlane = 1000.0f;
                 gridModel = Content.Load<Model>("noshadow4");
                 shadowonly = Content.Load<Model>("shadowonly4");
                 boxModel = Content.Load<Model>("box4");
@@ -443,7 +443,7 @@ namespace ShadowMapping
             }
             if (stage == 5)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow5");
                 shadowonly = Content.Load<Model>("shadowonly5");
                 boxModel = Content.Load<Model>("box5");
@@ -540,7 +540,7 @@ namespace ShadowMapping
             }
             if (stage == 6)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow6");
                 shadowonly = Content.Load<Model>("shadowonly6");
                 boxModel = Content.Load<Model>("box6");
@@ -644,7 +644,7 @@ namespace ShadowMapping
             }
             if (stage == 7)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow7");
                 shadowonly = Content.Load<Model>("shadowonly7");
                 boxModel = Content.Load<Model>("box7");
@@ -740,7 +740,7 @@ namespace ShadowMapping
             }
             if (stage == 8)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow8");
                 shadowonly = Content.Load<Model>("shadowonly8");
                 boxModel = Content.Load<Model>("box8");
@@ -822,7 +822,7 @@ namespace ShadowMapping
             }
             if (stage == 9)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow9");
                 shadowonly = Content.Load<Model>("shadowonly9");
                 boxModel = Content.Load<Model>("box9");
@@ -906,7 +906,7 @@ namespace ShadowMapping
             }
             if (stage == 10)
             {
-                cek_pers_ex = 1500;
+                farPlane = 1500;
                 gridModel = Content.Load<Model>("noshadow10");
                 shadowonly = Content.Load<Model>("shadowonly10");
                 boxModel = Content.Load<Model>("box10");
@@ -988,7 +988,7 @@ namespace ShadowMapping
             }
             if (stage == 11)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow11");
                 shadowonly = Content.Load<Model>("shadowonly11");
                 boxModel = Content.Load<Model>("box11");
@@ -1080,7 +1080,7 @@ namespace ShadowMapping
             }
             if (stage == 12)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow12");
                 shadowonly = Content.Load<Model>("shadowonly12");
                 boxModel = Content.Load<Model>("box12");
@@ -1177,7 +1177,7 @@ namespace ShadowMapping
             }
             if (stage == 13)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow13");
                 shadowonly = Content.Load<Model>("shadowonly13");
                 boxModel = Content.Load<Model>("box13");
@@ -1305,7 +1305,7 @@ namespace ShadowMapping
             }
             if (stage == 14)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow14");
                 shadowonly = Content.Load<Model>("shadowonly14");
                 boxModel = Content.Load<Model>("box14");
@@ -1410,7 +1410,7 @@ namespace ShadowMapping
             }
             if (stage == 15)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow15");
                 shadowonly = Content.Load<Model>("shadowonly15");
                 // This room has no box model. Code that draws boxModel must allow null here, and
@@ -1494,7 +1494,7 @@ namespace ShadowMapping
             }
             if (stage == 16)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow16");
                 shadowonly = Content.Load<Model>("shadowonly16");
                 boxModel = Content.Load<Model>("box16");
@@ -1576,7 +1576,7 @@ namespace ShadowMapping
             }
             if (stage == 17)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow17");
                 shadowonly = Content.Load<Model>("shadowonly17");
                 boxModel = null;
@@ -1659,7 +1659,7 @@ namespace ShadowMapping
             }
             if (stage == 18)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow18");
                 shadowonly = Content.Load<Model>("shadowonly18");
                 boxModel = Content.Load<Model>("box18");
@@ -1744,7 +1744,7 @@ namespace ShadowMapping
             }
             if (stage == 19)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow19");
                 shadowonly = Content.Load<Model>("shadowonly19");
                 boxModel = Content.Load<Model>("box19");
@@ -1826,7 +1826,7 @@ namespace ShadowMapping
             }
             if (stage == 20)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow20");
                 shadowonly = Content.Load<Model>("shadowonly20");
                 boxModel = Content.Load<Model>("box20");
@@ -1931,7 +1931,7 @@ namespace ShadowMapping
             }
             if (stage == 21)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow21");
                 shadowonly = Content.Load<Model>("shadowonly21");
                 boxModel = null;
@@ -2013,7 +2013,7 @@ namespace ShadowMapping
             }
             if (stage == 22)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow22");
                 shadowonly = Content.Load<Model>("shadowonly22");
                 boxModel = Content.Load<Model>("box22");
@@ -2095,7 +2095,7 @@ namespace ShadowMapping
             }
             if (stage == 23)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow23");
                 shadowonly = Content.Load<Model>("shadowonly23");
                 boxModel = null;
@@ -2177,7 +2177,7 @@ namespace ShadowMapping
             }
             if (stage == 24)
             {
-                cek_pers_ex = 1500;
+                farPlane = 1500;
                 gridModel = Content.Load<Model>("noshadow24");
                 shadowonly = Content.Load<Model>("shadowonly24");
                 boxModel = Content.Load<Model>("box24");
@@ -2259,7 +2259,7 @@ namespace ShadowMapping
             }
             if (stage == 25)
             {
-                cek_pers_ex = 1800;
+                farPlane = 1800;
                 gridModel = Content.Load<Model>("noshadow25");
                 shadowonly = Content.Load<Model>("shadowonly25");
                 boxModel = Content.Load<Model>("box25");
@@ -2348,7 +2348,7 @@ namespace ShadowMapping
             // and the light direction set these stages apart.
             if (stage == 26)
             {
-                cek_pers_ex = 1800;
+                farPlane = 1800;
                 gridModel = Content.Load<Model>("noshadow25");
                 shadowonly = Content.Load<Model>("shadowonly25");
                 boxModel = Content.Load<Model>("box25");
@@ -2430,7 +2430,7 @@ namespace ShadowMapping
             }
             if (stage == 27)
             {
-                cek_pers_ex = 1800;
+                farPlane = 1800;
                 gridModel = Content.Load<Model>("noshadow25");
                 shadowonly = Content.Load<Model>("shadowonly25");
                 boxModel = Content.Load<Model>("box25");
@@ -2512,7 +2512,7 @@ namespace ShadowMapping
             }
             if (stage == 28)
             {
-                cek_pers_ex = 1000;
+                farPlane = 1000;
                 gridModel = Content.Load<Model>("noshadow28");
                 shadowonly = null;
                 boxModel = Content.Load<Model>("box28");
@@ -2628,12 +2628,12 @@ namespace ShadowMapping
             }
 
             // The main view uses a vertical field of view of 1.19 rad, about 68.2 degrees. The
-            // near plane is 1 and the far plane is the per-stage cek_pers_ex, so a 1000 far plane
+            // near plane is 1 and the far plane is the per-stage farPlane, so a 1000 far plane
             // gives a 1000:1 depth range.
-            projection = Matrix.CreatePerspectiveFieldOfView(1.19f, usLvgRatio, 1f, cek_pers_ex);
+            projection = Matrix.CreatePerspectiveFieldOfView(1.19f, aspectRatio, 1f, farPlane);
             // The secondary projection uses pi/4, which is 45 degrees, with the same aspect, near
             // and far values as the main projection.
-            projection_sub = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, usLvgRatio, 1f, cek_pers_ex);
+            projection_sub = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1f, farPlane);
 
             // 9999 on bed_near.X means this room has no bed, so map_bed_standpos and
             // map_bed_standrot are left untouched. Stage 1 sets them directly instead. Every other

@@ -666,20 +666,20 @@ namespace ShadowMapping
             // open_wait holds only while an exit is touched this frame.
             if (get_exit_f == false) { open_wait = false; }
 
-            for (int efe = 0; efe < teki_show.Length; efe++)
+            for (int tekiNumber = 0; tekiNumber < teki_show.Length; tekiNumber++)
             {
                 // model_speed is reused from here on as the enemy's push rate, half its
                 // teki_speed.
-                model_speed = teki_speed[efe] * 0.5f;
+                model_speed = teki_speed[tekiNumber] * 0.5f;
                 // model_ido is cleared for each enemy so a value left by the previous enemy's
                 // ground ray cannot reach this one's snap.
                 model_ido = 0;
 
-                if (teki_show[efe])
+                if (teki_show[tekiNumber])
                 {
 
-                    ray_pos = teki_pos[efe] - teki_muki[efe] * 20.0f + new Vector3(0, 5, 0);
-                    ray_vec = teki_muki[efe];
+                    ray_pos = teki_pos[tekiNumber] - teki_muki[tekiNumber] * 20.0f + new Vector3(0, 5, 0);
+                    ray_vec = teki_muki[tekiNumber];
                     pickRay = new Ray(ray_pos, ray_vec);
                     if (testmode1)
                     {
@@ -695,7 +695,7 @@ namespace ShadowMapping
                     distance = float.MaxValue;
                     // teki_kabe is cleared once per enemy and set by any of its four wall probes,
                     // so it reports a wall on any side this frame.
-                    teki_kabe[efe] = false;
+                    teki_kabe[tekiNumber] = false;
                     normal_s = Vector3.Zero;
 
                     for (int modelNumber = 0; modelNumber < models.Length; modelNumber++)
@@ -718,19 +718,19 @@ namespace ShadowMapping
                                 pickedTriangle[0].Position = vertex1 + normal_s * 5.0f;
                                 pickedTriangle[1].Position = vertex2 + normal_s * 5.0f;
                                 pickedTriangle[2].Position = vertex3 + normal_s * 5.0f;
-                                teki_kabe[efe] = true;
+                                teki_kabe[tekiNumber] = true;
                                 // Enemy type 13 in move pattern 1 has its current move stopped
                                 // when a forward probe finds a wall.
-                                if (teki_no[efe] == 13 && teki_moveptn[efe] == 1 && teki_nowmoving[efe] > 0.0f) { teki_nowmoving[efe] = 0.0f; }
+                                if (teki_no[tekiNumber] == 13 && teki_moveptn[tekiNumber] == 1 && teki_nowmoving[tekiNumber] > 0.0f) { teki_nowmoving[tekiNumber] = 0.0f; }
 
                             }
                         }
                     }
 
-                    teki_pos[efe] += normal_s * deltaTime * model_speed;
+                    teki_pos[tekiNumber] += normal_s * deltaTime * model_speed;
 
-                    ray_pos = teki_pos[efe] - teki_Right[efe] * 6.0f - teki_muki[efe] * 20.0f + new Vector3(0, 15, 0);
-                    ray_vec = teki_muki[efe];
+                    ray_pos = teki_pos[tekiNumber] - teki_Right[tekiNumber] * 6.0f - teki_muki[tekiNumber] * 20.0f + new Vector3(0, 15, 0);
+                    ray_vec = teki_muki[tekiNumber];
                     pickRay = new Ray(ray_pos, ray_vec);
                     if (testmode1)
                     {
@@ -764,30 +764,30 @@ namespace ShadowMapping
                                 pickedTriangle[1].Position = vertex2 + normal_s * 5.0f;
                                 pickedTriangle[2].Position = vertex3 + normal_s * 5.0f;
                                 test_cross_pos = vertex3;
-                                teki_kabe[efe] = true;
-                                if (teki_no[efe] == 13 && teki_moveptn[efe] == 1 && teki_nowmoving[efe] > 0.0f) { teki_nowmoving[efe] = 0.0f; }
+                                teki_kabe[tekiNumber] = true;
+                                if (teki_no[tekiNumber] == 13 && teki_moveptn[tekiNumber] == 1 && teki_nowmoving[tekiNumber] > 0.0f) { teki_nowmoving[tekiNumber] = 0.0f; }
 
                             }
                         }
                     }
 
-                    teki_pos[efe] += normal_s * deltaTime * model_speed;
+                    teki_pos[tekiNumber] += normal_s * deltaTime * model_speed;
                     // Only the left-shoulder probe's result can start a boss jump. This needs type
                     // 12 in move pattern 1, a wall hit, no jump already running, and clip2 of its
                     // model not playing.
                     if (
-                        (teki_no[efe] == 12 && teki_moveptn[efe] == 1
+                        (teki_no[tekiNumber] == 12 && teki_moveptn[tekiNumber] == 1
                         && boss_jump == 0.0f
                         && normal_s != Vector3.Zero
-                        && teki_animationPlayer[efe].CurrentClip != teki_clip2[teki_modelno[efe]]
+                        && teki_animationPlayer[tekiNumber].CurrentClip != teki_clip2[teki_modelno[tekiNumber]]
                         )
                          )
                     {
                         boss_jump = 0.001f;
                     }
 
-                    ray_pos = teki_pos[efe] + teki_Right[efe] * 6.0f - teki_muki[efe] * 20.0f + new Vector3(0, 15, 0);
-                    ray_vec = teki_muki[efe];
+                    ray_pos = teki_pos[tekiNumber] + teki_Right[tekiNumber] * 6.0f - teki_muki[tekiNumber] * 20.0f + new Vector3(0, 15, 0);
+                    ray_vec = teki_muki[tekiNumber];
                     pickRay = new Ray(ray_pos, ray_vec);
                     if (testmode1)
                     {
@@ -821,17 +821,17 @@ namespace ShadowMapping
                                 pickedTriangle[1].Position = vertex2 + normal_s * 5.0f;
                                 pickedTriangle[2].Position = vertex3 + normal_s * 5.0f;
                                 test_cross_pos = vertex3;
-                                teki_kabe[efe] = true;
-                                if (teki_no[efe] == 13 && teki_moveptn[efe] == 1 && teki_nowmoving[efe] > 0.0f) { teki_nowmoving[efe] = 0.0f; }
+                                teki_kabe[tekiNumber] = true;
+                                if (teki_no[tekiNumber] == 13 && teki_moveptn[tekiNumber] == 1 && teki_nowmoving[tekiNumber] > 0.0f) { teki_nowmoving[tekiNumber] = 0.0f; }
 
                             }
                         }
                     }
 
-                    teki_pos[efe] += normal_s * deltaTime * model_speed;
+                    teki_pos[tekiNumber] += normal_s * deltaTime * model_speed;
 
-                    ray_pos = teki_pos[efe] + teki_Right[efe] * 6.0f + new Vector3(0, 5, 0);
-                    ray_vec = - teki_Right[efe];
+                    ray_pos = teki_pos[tekiNumber] + teki_Right[tekiNumber] * 6.0f + new Vector3(0, 5, 0);
+                    ray_vec = - teki_Right[tekiNumber];
                     pickRay = new Ray(ray_pos, ray_vec);
                     if (testmode1)
                     {
@@ -865,14 +865,14 @@ namespace ShadowMapping
                                 pickedTriangle[1].Position = vertex2 + normal_s * 5.0f;
                                 pickedTriangle[2].Position = vertex3 + normal_s * 5.0f;
                                 test_cross_pos = vertex3;
-                                teki_kabe[efe] = true;
+                                teki_kabe[tekiNumber] = true;
                             }
                         }
                     }
-                    teki_pos[efe] += normal_s * deltaTime * model_speed;
+                    teki_pos[tekiNumber] += normal_s * deltaTime * model_speed;
 
-                    ray_pos = teki_pos[efe] + teki_Right[efe] * 6.0f + new Vector3(0, 15, 0);
-                    ray_vec = - teki_Right[efe];
+                    ray_pos = teki_pos[tekiNumber] + teki_Right[tekiNumber] * 6.0f + new Vector3(0, 15, 0);
+                    ray_vec = - teki_Right[tekiNumber];
                     pickRay = new Ray(ray_pos, ray_vec);
                     if (testmode1)
                     {
@@ -906,15 +906,15 @@ namespace ShadowMapping
                                 pickedTriangle[1].Position = vertex2 + normal_s * 5.0f;
                                 pickedTriangle[2].Position = vertex3 + normal_s * 5.0f;
                                 test_cross_pos = vertex3;
-                                teki_kabe[efe] = true;
+                                teki_kabe[tekiNumber] = true;
                             }
                         }
                     }
 
-                    teki_pos[efe] += normal_s * deltaTime * model_speed;
+                    teki_pos[tekiNumber] += normal_s * deltaTime * model_speed;
 
 
-                    ray_pos = teki_pos[efe] + new Vector3(0, 10, 0);
+                    ray_pos = teki_pos[tekiNumber] + new Vector3(0, 10, 0);
                     ray_vec = new Vector3(0, -1, 0);
                     ray_vec.Normalize();
                     pickRay = new Ray(ray_pos, ray_vec);
@@ -966,23 +966,23 @@ namespace ShadowMapping
                     {
                         // A jumping type-12 boss and move types 20 and 21 get no gravity at all
                         // while no floor is within 10.
-                        if (teki_no[efe] == 12 && boss_jump > 0.0f) { }
-                        else if (teki_movetype[efe] == 20 || teki_movetype[efe] == 21) { }
+                        if (teki_no[tekiNumber] == 12 && boss_jump > 0.0f) { }
+                        else if (teki_movetype[tekiNumber] == 20 || teki_movetype[tekiNumber] == 21) { }
                         else
                         {
                             // With floor up to 5 below, gravity is reset but the enemy is not
                             // lowered to it, unlike the player.
                             if (teki_height > 0.0f)
                             {
-                                teki_gravity[efe] = 0.0f;
+                                teki_gravity[tekiNumber] = 0.0f;
                             }
                             else
                             {
-                                teki_pos[efe].Y -= teki_gravity[efe] * teki_gravity[efe];
+                                teki_pos[tekiNumber].Y -= teki_gravity[tekiNumber] * teki_gravity[tekiNumber];
                                 // Enemies fall like the player, but gravity grows more slowly, at
                                 // 0.003 per millisecond, and is also capped at 3.
-                                teki_gravity[efe] += deltaTime * 0.003f;
-                                if (teki_gravity[efe] > 3.0f) { teki_gravity[efe] = 3.0f; }
+                                teki_gravity[tekiNumber] += deltaTime * 0.003f;
+                                if (teki_gravity[tekiNumber] > 3.0f) { teki_gravity[tekiNumber] = 3.0f; }
                             }
                         }
                     }
@@ -991,8 +991,8 @@ namespace ShadowMapping
                         // This snaps the enemy onto the floor in one step, unlike the player's
                         // gradual rise. Example: a hit at 7 raises it by 3, and a hit at exactly
                         // 10 leaves it in place.
-                        teki_pos[efe].Y -= model_ido - 10;
-                        teki_gravity[efe] = 0.0f;
+                        teki_pos[tekiNumber].Y -= model_ido - 10;
+                        teki_gravity[tekiNumber] = 0.0f;
                     }
 
                 }

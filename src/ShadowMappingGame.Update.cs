@@ -1171,8 +1171,8 @@ namespace ShadowMapping
             }
             if (stage == 11 && ivtfg[54] < 3)
             {
-                bool wserede1 = false;
-                bool wserede2 = false;
+                bool type1InPit = false;
+                bool type8InPit = false;
                 // Solved when a live type 1 enemy lies below Y -8 in the square X -74..-20, Z
                 // 298..352, and a type 8 enemy does the same in X -12..42, Z 252..306, in the same
                 // frame.
@@ -1182,17 +1182,17 @@ namespace ShadowMapping
                     {
                         if (teki_no[i] == 1 && teki_pos[i].X > -74 && teki_pos[i].X < -20 && teki_pos[i].Z > 298 && teki_pos[i].Z < 352)
                         {
-                            wserede1 = true;
+                            type1InPit = true;
                         }
                         if (teki_no[i] == 8 && teki_pos[i].X > -12 && teki_pos[i].X < 42 && teki_pos[i].Z > 252 && teki_pos[i].Z < 306)
                         {
-                            wserede2 = true;
+                            type8InPit = true;
                         }
                     }
                 }
-                if (wserede1)
+                if (type1InPit)
                 {
-                    if (wserede2)
+                    if (type8InPit)
                     {
                         se_pzl_b_set.Play(option_vol * 0.1f, 0.0f, 0.0f);
                         ivtfg[54] = 3;

@@ -97,12 +97,12 @@ namespace ShadowMapping
                             }
 
                             //爆発処理
-                            bool test2 = false;
+                            bool explosionPlaced = false;
                             for (int j = 0; j < explosion_show.Length; j++)
                             {
-                                if (test2 == false && explosion_show[j] == false)
+                                if (explosionPlaced == false && explosion_show[j] == false)
                                 {
-                                    test2 = true;
+                                    explosionPlaced = true;
                                     explosion_show[j] = true;
                                     explosion_pos[j] = teki_pos[i];
                                     explosion_life[j] = 0.01f;
@@ -111,19 +111,19 @@ namespace ShadowMapping
                             //爆発処理
 
                             //特攻爆発
-                            int test3 = 0;
+                            int placed = 0;
                             // Two storm effects go into the first two free slots. The first has
                             // size 0; the second has size 1 and sits 2 units lower. With only one
                             // free slot, only the first appears.
                             for (int j = 0; j < storm_show.Length; j++)
                             {
-                                if (test3 < 2 && storm_show[j] == false)
+                                if (placed < 2 && storm_show[j] == false)
                                 {
-                                    test3++;
+                                    placed++;
                                     storm_pos[j] = teki_pos[i];
-                                    if (test3 == 2) storm_pos[j].Y -= 2.0f;
-                                    if (test3 == 1) storm_size[j] = 0.0f;
-                                    if (test3 == 2) storm_size[j] = 1.0f;
+                                    if (placed == 2) storm_pos[j].Y -= 2.0f;
+                                    if (placed == 1) storm_size[j] = 0.0f;
+                                    if (placed == 2) storm_size[j] = 1.0f;
                                     storm_life[j] = 0.001f;
                                     storm_show[j] = true;
                                 }
@@ -132,12 +132,12 @@ namespace ShadowMapping
                             //特攻爆発
 
                             //衝撃
-                            test3 = 0;
+                            placed = 0;
                             for (int j = 0; j < ring_effect_time.Length; j++)
                             {
-                                if (test3 == 0 && ring_effect_time[j] == 0.0f)
+                                if (placed == 0 && ring_effect_time[j] == 0.0f)
                                 {
-                                    test3 = 1;
+                                    placed = 1;
                                     ring_effect_time[j] = 0.001f;
                                     ring_effect_pos[j] = teki_pos[i];
                                 }
@@ -147,12 +147,12 @@ namespace ShadowMapping
                             se_teki_taosu2.Play(option_vol * 0.1f, 0, 0);
 
                             //煙
-                            test3 = 0;
+                            placed = 0;
                             for (int j = 0; j < shootsmokeparticlesconc_time.Length; j++)
                             {
-                                if (test3 == 0 && shootsmokeparticlesconc_time[j] == 0.0f)
+                                if (placed == 0 && shootsmokeparticlesconc_time[j] == 0.0f)
                                 {
-                                    test3 = 1;
+                                    placed = 1;
                                     shootsmokeparticlesconc_time[j] = 0.001f;
                                     shootsmokeparticlesconc_pos[j] = teki_pos[i];
                                 }
@@ -169,17 +169,17 @@ namespace ShadowMapping
                         //カウンターショット
                         if (teki_no[i] == 12 && countershot_count > 0 && countershot_time == 0.001f)
                         {
-                            bool oinen = false;
+                            bool targetAlive = false;
                             // Weak points 1, 2 and 3 map to boss_life[0], [1] and [2]. A volley
                             // goes out only while that part still has life, and each volley uses
                             // up one count.
-                            if (countershot_weakness == 1 && boss_life[0] > 0) { oinen = true; countershot_count--; }
-                            if (countershot_weakness == 2 && boss_life[1] > 0) { oinen = true; countershot_count--; }
-                            if (countershot_weakness == 3 && boss_life[2] > 0) { oinen = true; countershot_count--; }
+                            if (countershot_weakness == 1 && boss_life[0] > 0) { targetAlive = true; countershot_count--; }
+                            if (countershot_weakness == 2 && boss_life[1] > 0) { targetAlive = true; countershot_count--; }
+                            if (countershot_weakness == 3 && boss_life[2] > 0) { targetAlive = true; countershot_count--; }
 
                             // If the targeted part is already destroyed, the whole counter-shot
                             // state is reset and nothing is fired.
-                            if (oinen == false)
+                            if (targetAlive == false)
                             {
                                 //もうあそこにはいない
                                 countershot_time = 0.0f;
@@ -187,7 +187,7 @@ namespace ShadowMapping
                                 countershot_count = 0;
                             }
 
-                            if (oinen == true)
+                            if (targetAlive == true)
                             {
                             // Setting teki_shoot_start to the "already fired" code 0.0002f sends
                             // type 12 straight to the end-of-shot step, which clears it, so the
@@ -210,12 +210,12 @@ namespace ShadowMapping
                                 {
                                     n_ptn = 1;
                                     se_teki_shot.Play(option_vol * 0.1f, 0, 0);
-                                    bool eri = false;
+                                    bool effectPlaced = false;
                                     for (int j = 0; j < bossshot_effect_time.Length; j++)
                                     {
-                                        if (bossshot_effect_time[j] == 0.0f && eri == false)
+                                        if (bossshot_effect_time[j] == 0.0f && effectPlaced == false)
                                         {
-                                            eri = true;
+                                            effectPlaced = true;
                                             bossshot_effect_time[j] = 0.001f;
 
                                             teki_tama_show[n] = true;
@@ -555,10 +555,10 @@ namespace ShadowMapping
                             // The pattern timer is left running.
                             if (teki_nowmoving[i] > 400.0f)
                             {
-                                Vector3 aa = model_pos - teki_pos[i];
-                                aa.Y = 0;
-                                aa.Normalize();
-                                if (Vector3.Dot(aa, teki_muki[i]) > 0.95 && (len < 300.0f || ((teki_no[i] == 12 || teki_no[i] == 13) && len < 800.0f)))
+                                Vector3 toPlayer = model_pos - teki_pos[i];
+                                toPlayer.Y = 0;
+                                toPlayer.Normalize();
+                                if (Vector3.Dot(toPlayer, teki_muki[i]) > 0.95 && (len < 300.0f || ((teki_no[i] == 12 || teki_no[i] == 13) && len < 800.0f)))
                                 { teki_moveptn[i] = 1; }
                             }
                         }
@@ -584,10 +584,10 @@ namespace ShadowMapping
 
                             if (teki_nowmoving[i] > 400.0f)
                             {
-                                Vector3 aa = model_pos - teki_pos[i];
-                                aa.Y = 0;
-                                aa.Normalize();
-                                if (Vector3.Dot(aa, teki_muki[i]) > 0.95 && (len < 300.0f || ((teki_no[i] == 12 || teki_no[i] == 13) && len < 800.0f)))
+                                Vector3 toPlayer = model_pos - teki_pos[i];
+                                toPlayer.Y = 0;
+                                toPlayer.Normalize();
+                                if (Vector3.Dot(toPlayer, teki_muki[i]) > 0.95 && (len < 300.0f || ((teki_no[i] == 12 || teki_no[i] == 13) && len < 800.0f)))
                                 { teki_moveptn[i] = 1; }
                             }
                         }
@@ -671,8 +671,8 @@ namespace ShadowMapping
                                 {
                                     // The grab has a 1 in 3 chance (Next(3) == 1). It is never
                                     // tried during highspeed or when teki_kabe is set.
-                                    int test = random.Next(3);
-                                    if (test == 1 && highspeed == 0.0f && teki_kabe[i] == false)
+                                    int grabRoll = random.Next(3);
+                                    if (grabRoll == 1 && highspeed == 0.0f && teki_kabe[i] == false)
                                     {
                                         teki_tsukamu_time[i] = 0.001f;
                                     }
@@ -751,38 +751,37 @@ namespace ShadowMapping
                                     }
 
                                     //爆発処理
-                                    bool test2 = false;
+                                    bool explosionPlaced = false;
                                     // Damage and ailments are applied only inside the branch that
                                     // claims a free explosion slot.
                                     for (int j = 0; j < explosion_show.Length; j++)
                                     {
-                                        if (test2 == false && explosion_show[j] == false)
+                                        if (explosionPlaced == false && explosion_show[j] == false)
                                         {
-                                            test2 = true;
+                                            explosionPlaced = true;
                                             explosion_show[j] = true;
                                             explosion_pos[j] = model_pos + new Vector3(0, 40, 0);
                                             explosion_life[j] = 0.01f;
 
                                             //ダメージ計算
-                                            int num;
-                                            int hoge;
+                                            int roll;
+                                            int damage;
                                             // Damage = atk + atk/(3..6) - def - def/(3..6), using
                                             // integer division and never below zero. Example: atk
                                             // 60 with divisor 4 gives 75; def 20 with divisor 5
                                             // takes off 24, leaving 51.
-                                            num = random.Next(4);
-                                            num += 3;
-                                            hoge = 0;
-                                            hoge = (teki_atk[i]) + (teki_atk[i] / num);
-                                            num = random.Next(4);
-                                            num += 3;
-                                            hoge -= def;
-                                            hoge -= def / num;
-                                            if (hoge < 0) hoge = 0;
+                                            roll = random.Next(4);
+                                            roll += 3;
+                                            damage = (teki_atk[i]) + (teki_atk[i] / roll);
+                                            roll = random.Next(4);
+                                            roll += 3;
+                                            damage -= def;
+                                            damage -= def / roll;
+                                            if (damage < 0) damage = 0;
                                             //睡眠中なら睡眠時間を進める
                                             if (sleep_time > 0.0f) sleep_time += 4000.0f;
                                             //体力減少
-                                            hp -= hoge;
+                                            hp -= damage;
                                             if (dmgtime == 0.0f && gameover_time == 0.0f) dmgtime = 0.001f;
 
                                             //痛攻撃表示
@@ -792,7 +791,7 @@ namespace ShadowMapping
                                                 if (bl == false && my_dmg_time[k] == 0.0f)
                                                 {
                                                     bl = true;
-                                                    my_dmg[k] = hoge;
+                                                    my_dmg[k] = damage;
                                                     my_dmg_time[k] = 0.0001f;
                                                 }
                                             }
@@ -816,11 +815,11 @@ namespace ShadowMapping
                                                     {
                                                         // Resistance 0, 25, 50 and 100 give an ailment
                                                         // chance of 1/4, 1/6, 1/8 and none.
-                                                        if(anti_venom == 0) num = random.Next(4);
-                                                        if (anti_venom == 25) num = random.Next(6);
-                                                        if (anti_venom == 50) num = random.Next(8);
-                                                        if (anti_venom == 100) num = 0;
-                                                    if (num == 1)
+                                                        if(anti_venom == 0) roll = random.Next(4);
+                                                        if (anti_venom == 25) roll = random.Next(6);
+                                                        if (anti_venom == 50) roll = random.Next(8);
+                                                        if (anti_venom == 100) roll = 0;
+                                                    if (roll == 1)
                                                     {
                                                         se_ijo.Play(option_vol * 0.1f, 0, 0);
                                                         if (ijo == 0)
@@ -853,14 +852,14 @@ namespace ShadowMapping
                                                 {
                                                     if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                                     {
-                                                        if (anti_paralysis == 0) num = random.Next(4);
-                                                        if (anti_paralysis == 25) num = random.Next(6);
-                                                        if (anti_paralysis == 50) num = random.Next(8);
-                                                        if (anti_paralysis == 100) num = 0;
+                                                        if (anti_paralysis == 0) roll = random.Next(4);
+                                                        if (anti_paralysis == 25) roll = random.Next(6);
+                                                        if (anti_paralysis == 50) roll = random.Next(8);
+                                                        if (anti_paralysis == 100) roll = 0;
                                                         // This assignment overrides every roll above, so
                                                         // paralysis is never inflicted from this melee path.
-                                                        num = 0;//麻痺無効
-                                                    if (num == 1)
+                                                        roll = 0;//麻痺無効
+                                                    if (roll == 1)
                                                     {
                                                         se_ijo.Play(option_vol * 0.1f, 0, 0);
                                                         if (ijo == 0)
@@ -911,11 +910,11 @@ namespace ShadowMapping
                                                 {
                                                     if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                                     {
-                                                        if (anti_curse == 0) num = random.Next(4);
-                                                        if (anti_curse == 25) num = random.Next(6);
-                                                        if (anti_curse == 50) num = random.Next(8);
-                                                        if (anti_curse == 100) num = 0;
-                                                    if (num == 1)
+                                                        if (anti_curse == 0) roll = random.Next(4);
+                                                        if (anti_curse == 25) roll = random.Next(6);
+                                                        if (anti_curse == 50) roll = random.Next(8);
+                                                        if (anti_curse == 100) roll = 0;
+                                                    if (roll == 1)
                                                     {
                                                         se_ki_zero.Play(option_vol * 0.1f, 0, 0);
                                                         // Silence empties ki at once.
@@ -950,11 +949,11 @@ namespace ShadowMapping
                                                 {
                                                     if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                                     {
-                                                        if (anti_sleep == 0) num = random.Next(4);
-                                                        if (anti_sleep == 25) num = random.Next(6);
-                                                        if (anti_sleep == 50) num = random.Next(8);
-                                                        if (anti_sleep == 100) num = 0;
-                                                    if (num == 1)
+                                                        if (anti_sleep == 0) roll = random.Next(4);
+                                                        if (anti_sleep == 25) roll = random.Next(6);
+                                                        if (anti_sleep == 50) roll = random.Next(8);
+                                                        if (anti_sleep == 100) roll = 0;
+                                                    if (roll == 1)
                                                     {
                                                         se_ijo.Play(option_vol * 0.1f, 0, 0);
                                                         // Sleep starts its timer here. A later hit while
@@ -997,32 +996,31 @@ namespace ShadowMapping
                             se_dmg.Play(option_vol * 0.1f, 0, 0);
 
                             //爆発処理
-                            bool test2 = false;
+                            bool explosionPlaced = false;
                             for (int j = 0; j < explosion_show.Length; j++)
                             {
-                                if (test2 == false && explosion_show[j] == false)
+                                if (explosionPlaced == false && explosion_show[j] == false)
                                 {
-                                    test2 = true;
+                                    explosionPlaced = true;
                                     explosion_show[j] = true;
                                     explosion_pos[j] = model_pos + new Vector3(0, 40, 0);
                                     explosion_life[j] = 0.01f;
 
                                     //ダメージ計算
-                                    int num;
-                                    int hoge;
-                                    num = random.Next(4);
-                                    num += 3;
-                                    hoge = 0;
-                                    hoge = (teki_atk[i]) + (teki_atk[i] / num);
-                                    num = random.Next(4);
-                                    num += 3;
-                                    hoge -= def;
-                                    hoge -= def / num;
-                                    if (hoge < 0) hoge = 0;
+                                    int roll;
+                                    int damage;
+                                    roll = random.Next(4);
+                                    roll += 3;
+                                    damage = (teki_atk[i]) + (teki_atk[i] / roll);
+                                    roll = random.Next(4);
+                                    roll += 3;
+                                    damage -= def;
+                                    damage -= def / roll;
+                                    if (damage < 0) damage = 0;
                                     //睡眠中なら睡眠時間を進める
                                     if (sleep_time > 0.0f) sleep_time += 4000.0f;
                                     //体力減少
-                                    hp -= hoge;
+                                    hp -= damage;
                                     if (dmgtime == 0.0f && gameover_time == 0.0f) dmgtime = 0.001f;
 
                                     //痛攻撃表示
@@ -1032,7 +1030,7 @@ namespace ShadowMapping
                                         if (bl == false && my_dmg_time[k] == 0.0f)
                                         {
                                             bl = true;
-                                            my_dmg[k] = hoge;
+                                            my_dmg[k] = damage;
                                             my_dmg_time[k] = 0.0001f;
                                         }
                                     }
@@ -1048,11 +1046,11 @@ namespace ShadowMapping
                                         {
                                             if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                             {
-                                                if (anti_venom == 0) num = random.Next(4);
-                                                if (anti_venom == 25) num = random.Next(6);
-                                                if (anti_venom == 50) num = random.Next(8);
-                                                if (anti_venom == 100) num = 0;
-                                            if (num == 1)
+                                                if (anti_venom == 0) roll = random.Next(4);
+                                                if (anti_venom == 25) roll = random.Next(6);
+                                                if (anti_venom == 50) roll = random.Next(8);
+                                                if (anti_venom == 100) roll = 0;
+                                            if (roll == 1)
                                             {
                                                 se_ijo.Play(option_vol * 0.1f, 0, 0);
                                                 if (ijo == 0)
@@ -1086,11 +1084,11 @@ namespace ShadowMapping
                                         {
                                             if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                             {
-                                                if (anti_paralysis == 0) num = random.Next(4);
-                                                if (anti_paralysis == 25) num = random.Next(6);
-                                                if (anti_paralysis == 50) num = random.Next(8);
-                                                if (anti_paralysis == 100) num = 0;
-                                            if (num == 1)
+                                                if (anti_paralysis == 0) roll = random.Next(4);
+                                                if (anti_paralysis == 25) roll = random.Next(6);
+                                                if (anti_paralysis == 50) roll = random.Next(8);
+                                                if (anti_paralysis == 100) roll = 0;
+                                            if (roll == 1)
                                             {
                                                 se_ijo.Play(option_vol * 0.1f, 0, 0);
                                                 if (ijo == 0)
@@ -1124,11 +1122,11 @@ namespace ShadowMapping
                                         {
                                             if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                             {
-                                                if (anti_curse == 0) num = random.Next(4);
-                                                if (anti_curse == 25) num = random.Next(6);
-                                                if (anti_curse == 50) num = random.Next(8);
-                                                if (anti_curse == 100) num = 0;
-                                            if (num == 1)
+                                                if (anti_curse == 0) roll = random.Next(4);
+                                                if (anti_curse == 25) roll = random.Next(6);
+                                                if (anti_curse == 50) roll = random.Next(8);
+                                                if (anti_curse == 100) roll = 0;
+                                            if (roll == 1)
                                             {
                                                 se_ki_zero.Play(option_vol * 0.1f, 0, 0);
                                                 ki = 0;
@@ -1163,11 +1161,11 @@ namespace ShadowMapping
                                         {
                                             if (ijo_start_timer == 0.0f || ijo_start_timer == 0.0001f)
                                             {
-                                                if (anti_sleep == 0) num = random.Next(4);
-                                                if (anti_sleep == 25) num = random.Next(6);
-                                                if (anti_sleep == 50) num = random.Next(8);
-                                                if (anti_sleep == 100) num = 0;
-                                            if (num == 1)
+                                                if (anti_sleep == 0) roll = random.Next(4);
+                                                if (anti_sleep == 25) roll = random.Next(6);
+                                                if (anti_sleep == 50) roll = random.Next(8);
+                                                if (anti_sleep == 100) roll = 0;
+                                            if (roll == 1)
                                             {
                                                 se_ijo.Play(option_vol * 0.1f, 0, 0);
                                                 sleep_time = 0.001f;
