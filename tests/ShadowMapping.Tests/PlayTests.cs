@@ -10,11 +10,11 @@ using Xunit;
 namespace ShadowMapping.Tests
 {
     /// <summary>
-    /// The play jobs as a player does them: keys through Harness.Press, the mouse buttons through
-    /// the X server (xdotool) and the game's Update, with Draw where the job needs it.
+    /// Play as a player does it: keys through Harness.Press, the mouse buttons through
+    /// the X server (xdotool) and the game's Update, with Draw where a test needs it.
     /// </summary>
     [Collection("Game")]
-    public class PlayJobTests
+    public class PlayTests
     {
         static readonly TimeSpan Frame = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
         const int Left = 1, Right = 3;
@@ -24,7 +24,7 @@ namespace ShadowMapping.Tests
         readonly Action pumpEvents;
         TimeSpan clock;
 
-        public PlayJobTests(GameFixture fixture)
+        public PlayTests(GameFixture fixture)
         {
             f = fixture;
             g = fixture.G;
@@ -37,10 +37,10 @@ namespace ShadowMapping.Tests
         }
 
         /// <summary>
-        /// Plays the job in a new game past the opening, with the early story done and every
+        /// Plays the given moves in a new game past the opening, with the early story done and every
         /// stage's enemies held back, then goes back to the title.
         /// </summary>
-        void Run(Action job)
+        void Run(Action play)
         {
             object random = g.random;
             try
@@ -49,7 +49,7 @@ namespace ShadowMapping.Tests
                 g.ivtfg[54] = 3;            // puzzle C solved: no shutters
                 g.random = new Random(5);   // the same rolls every run
                 Array.Fill((float[])g.noencount, 999999f);
-                job();
+                play();
             }
             finally
             {

@@ -8,17 +8,17 @@ using Xunit;
 namespace ShadowMapping.Tests
 {
     /// <summary>
-    /// The player's jobs in the menus, the shop, the options, the pause and the quick KI, driven
-    /// with the default keys (W/S/A/D, Z Ok, X Cancel, C KI, Enter Start, RightShift RB) through
-    /// the game's own HandleInput, frame by frame.
+    /// What the player does in the menus, the shop, the options, the pause and the quick KI,
+    /// driven with the default keys (W/S/A/D, Z Ok, X Cancel, C KI, Enter Start, RightShift RB)
+    /// through the game's own HandleInput, frame by frame.
     /// </summary>
     [Collection("Game")]
-    public class MenuJobTests
+    public class MenuTests
     {
         readonly GameFixture f;
         readonly dynamic g;
 
-        public MenuJobTests(GameFixture fixture)
+        public MenuTests(GameFixture fixture)
         {
             f = fixture;
             g = fixture.G;
