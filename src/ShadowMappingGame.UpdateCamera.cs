@@ -325,12 +325,11 @@ namespace ShadowMapping
                                         shoot_waittime = 0.01f;
                                         shoot_waittimeMax = 900f;
                                     }
-                                    // 0.00999999977648258 is 0.01f widened to double. The test
-                                    // matches only in the frame a shot was just fired; from the
-                                    // next frame the cooldown step has moved the value on. The
-                                    // CurrentClip check stops clip16 from restarting on later loop
-                                    // iterations.
-                                    if ((double)shoot_waittime == 0.00999999977648258 && animationPlayer.CurrentClip != clip16 && animationPlayer.CurrentClip != clip17)
+                                    // The test matches only in the frame a shot was just fired;
+                                    // from the next frame the cooldown step has moved the value
+                                    // on. The CurrentClip check stops clip16 from restarting on
+                                    // later loop iterations.
+                                    if (shoot_waittime == 0.01f && animationPlayer.CurrentClip != clip16 && animationPlayer.CurrentClip != clip17)
                                     {
                                         return_AIM_anim = 0.0f;
                                         animationPlayer.StartClip(clip16);

@@ -241,13 +241,16 @@ namespace ShadowMapping.Tests
             int ki = g.ki, money = g.money, exp = g.exp;
 
             int lowered = 10;
+            bool fireClip = false;
             Assert.True(Shoot(n =>
             {
+                fireClip |= g.animationPlayer.CurrentClip == g.clip16;
                 lowered = g.teki_life[enemy] > 0 ? Math.Min(lowered, g.teki_life[enemy]) : lowered;
                 return g.teki_life[enemy] > 0 ? (Vector3)g.teki_pos[enemy] + new Vector3(0, 29, 0) : null;
             }, () => g.teki_life[enemy] < 1, 600), $"enemy {g.teki_life[enemy]} of 10 left, ki {g.ki}");
             Assert.InRange(lowered, 1, 9);
             Assert.True(g.ki < ki);
+            Assert.True(fireClip, "a shot never started the fire clip");
 
             // It falls, then lies as a corpse; its exp raises the level.
             Assert.True(StepUntil(() => g.teki_shitai_time[enemy] > 0f, 120));
