@@ -528,7 +528,7 @@ namespace ShadowMapping
                                             // entry holds exactly 1999999 is it changed to 999999.
                                             // 1999999 is below 2^24, so the float comparison is
                                             // exact.
-                                            if (teki_total == 0 && noencount[stage] == 1.999999e+06f)
+                                            if (teki_total == 0 && noencount[stage] == 1999999f)
                                             {
                                                 noencount[stage] = 999999f;
                                             }
@@ -821,7 +821,7 @@ namespace ShadowMapping
                                         }
 
                                         teki_total--;
-                                        if (teki_total == 0 && noencount[stage] == 1.999999e+06f)
+                                        if (teki_total == 0 && noencount[stage] == 1999999f)
                                         {
                                             noencount[stage] = 999999f;
                                         }

@@ -38,9 +38,9 @@ namespace ShadowMapping
                         if (teki_no[i] != 14) teki_total--;
 
                         // When the last counted enemy is gone, the stage's noencount value is
-                        // moved from 1.999999E+06f to 999999.0f. The exact float compare depends
-                        // on the value having been stored as that literal.
-                        if (teki_total == 0 && noencount[stage] == 1.999999E+06f)
+                        // moved from 1999999 to 999999. 1999999 is below 2^24, so the float
+                        // compare is exact.
+                        if (teki_total == 0 && noencount[stage] == 1999999f)
                         {
                             noencount[stage] = 999999.0f;
                         }
