@@ -24,7 +24,7 @@ namespace ShadowMapping
             float mzd_y = 0.0f;
             // A fixed 16:9 aspect, 1280/720 ≈ 1.7778, used for both projections whatever the
             // actual back buffer size.
-            float aspectRatio = 1280f/720f;
+            float aspectRatio = windowWidth / (float)windowHeight;
 
             if (stage == 1)
             {

@@ -494,7 +494,7 @@ namespace ShadowMapping
 
                     // The projection is rebuilt for a fixed 1280 by 720 aspect, with near 1 and
                     // far 1000.
-                    float aspectRatio = 1280f / 720f;
+                    float aspectRatio = windowWidth / (float)windowHeight;
                     projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1f, 1000f);
 
                     teki_model[0] = Content.Load<Model>("mons_g");
